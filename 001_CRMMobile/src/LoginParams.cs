@@ -1,0 +1,15 @@
+using CyroTro.Xamarin;
+
+namespace CRMMobile
+{
+	/// <summary>
+	/// Empty subclass of the library's login parameters.
+	/// </summary>
+	public class LoginParams : SOLRITRALoginParams
+	{
+		public LoginParams () : base ()
+		{
+
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace CRMMobile.Models
+{
+    public class PersonAddress
+    {
+        public int AddressId { get; set; }
+        public string AddressDescription { get; set; }
+    }
+}

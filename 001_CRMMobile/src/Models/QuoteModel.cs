@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace CRMMobile.Models
+{
+    public class QuoteModel
+    {
+        public bool IsAddDocument { get; set; }
+        public List<string> AddDocument { get; set; } = new List<string>();
+    }
+}

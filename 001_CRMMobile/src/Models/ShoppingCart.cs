@@ -1,0 +1,7 @@
+namespace CRMMobile.Models
+{
+    public class ShoppingCart
+    {
+        public int QuoteId { get; set; }
+    }
+}

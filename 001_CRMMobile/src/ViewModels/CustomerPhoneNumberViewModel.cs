@@ -1,0 +1,12 @@
+namespace CRMMobile.ViewModels
+{
+    /// <summary>
+    /// Holds no state or commands; only a default constructor is defined.
+    /// </summary>
+    public class CustomerPhoneNumberViewModel
+    {
+        public CustomerPhoneNumberViewModel()
+        {
+        }
+    }
+}

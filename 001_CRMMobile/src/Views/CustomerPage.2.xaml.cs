@@ -1,0 +1,6 @@
+namespace CRMMobile.Views
+{
+    public partial class CustomerPage
+    {
+    }
+}

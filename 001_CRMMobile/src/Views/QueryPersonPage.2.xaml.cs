@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace CRMMobile.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class QueryPersonPage : ContentPage
+    {
+        /// <summary>
+        /// Sets no BindingContext; the XAML bindings resolve only once a caller assigns one.
+        /// </summary>
+        public QueryPersonPage()
+        {
+            // Must run first: builds the compiled XAML controls before anything else touches them.
+            InitializeComponent();
+        }
+    }
+}

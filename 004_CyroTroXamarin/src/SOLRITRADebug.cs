@@ -1,0 +1,13 @@
+namespace CyroTro.Xamarin
+{
+    public class SOLRITRADebug
+    {
+        public static void WriteLine(string message)
+        {
+        }
+
+        public static void WriteLineError(string message)
+        {
+        }
+    }
+}
