@@ -90,7 +90,7 @@ namespace CRMMobile
             var contexto = GetContexto(authUser);
             loginResult.Contexto = contexto;
             SOLRITRAContextManager<ContextCrmMobile>.SetContextData(contexto);
-            loginResult.Status = SOLRITRALoginStatusEnum.Success;
+            loginResult.Status = SOLRITRALoginStatusEnum.LoginOk;
             loginResult.Message = string.Empty;
         }
 
@@ -155,7 +155,7 @@ namespace CRMMobile
                             var loginResult = await Login(new SOLRITRALoginParams() { User = userManager.GetUsr().Usuario, Password = userManager.GetUsr().ps });
                             switch (loginResult.Status)
                             {
-                                case SOLRITRALoginStatusEnum.Success:
+                                case SOLRITRALoginStatusEnum.LoginOk:
                                     SOLRITRAApplication.GetInstance().OnStartApplication();
                                     break;
                                 default:
@@ -163,7 +163,7 @@ namespace CRMMobile
                                     Application.Current.MainPage = new SOLRITRANavigationPage(loginPage);
                                     // Inside the default branch the status is never Success, so
                                     // the server's message is always the one shown.
-                                    if (loginResult != null && loginResult.Status != SOLRITRALoginStatusEnum.Success)
+                                    if (loginResult != null && loginResult.Status != SOLRITRALoginStatusEnum.LoginOk)
                                         Device.BeginInvokeOnMainThread(async () => await SOLRITRAApplication.ShowMessageError(loginResult.Message));
                                     else
                                         Device.BeginInvokeOnMainThread(async () => await SOLRITRAApplication.ShowMessageError(Resx.AppResource.MessageLoginUsuarioNaoEncontrado));

@@ -29,7 +29,7 @@ namespace CRMMobile
 
         public ParametrosAplicacao() : base()
         {
-			WsProtocol = WebServiceProtocol.http;
+			WsProtocol = WebServiceProtocol.JSON;
         }
 
 		/// <summary>

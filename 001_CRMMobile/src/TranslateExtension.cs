@@ -14,7 +14,7 @@ namespace CRMMobile
         /// <summary>
         /// This must match the embedded resource name, or every lookup returns null.
         /// </summary>
-        const string ResourceId = "CRMMobile.Resx.AppResources";
+        const string ResourceId = "CRMMobile.Resx.AppResource";
 
         static readonly Lazy<ResourceManager> ResMgr =
             new Lazy<ResourceManager>(

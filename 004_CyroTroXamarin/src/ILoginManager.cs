@@ -12,7 +12,8 @@ namespace CyroTro.Xamarin
         ProjectNotSelected,
         InvalidPassword,
         UnknownError,
-        NotPermisionProject
+        NotPermisionProject,
+        FailureWithMessage
     }
 
     public interface ILoginManager

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using ZXing;
 using ZXing.Mobile;
 using System.Linq;
-using CyroTro.Std;
 
 namespace CyroTro.Xamarin
 {

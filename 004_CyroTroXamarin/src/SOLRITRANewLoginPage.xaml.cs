@@ -31,7 +31,7 @@ namespace CyroTro.Xamarin
             model.TamanhoSenha = model.Senha.Length;
             BindingContext = model;
 
-            this.entryProjeto.ItemsSource = model.onGetProjets();
+            this.entryProjeto.ItemsSource = (System.Collections.IList)model.onGetProjets();
             this.entryProjeto.ItemDisplayBinding = model.GetDisplayBinding();
             // Set after ItemsSource, because replacing the items resets the selection.
             this.entryProjeto.SelectedIndex = model.lastSelectedProjectIndex();

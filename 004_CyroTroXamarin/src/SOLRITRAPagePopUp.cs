@@ -30,7 +30,7 @@ namespace CyroTro.Xamarin
         }
 
 
-        public void OpenInModal(INavigation navigation, bool animated = false)
+        public void OpenInModal(INavigation navigation = null, bool animated = false)
         {
 
             if (navigation == null)

@@ -10,7 +10,7 @@ namespace CyroTro.Xamarin
     /// Search page that lists repository records, filtered by a field picked from a list and the
     /// text typed in the search bar.
     /// </summary>
-    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+    [global::Xamarin.Forms.Xaml.XamlCompilation(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public abstract class SOLRITRASearchPage<TItem, TRepository> : SOLRITRAContentPage where TItem : SOLRITRARecord, new() where TRepository : SOLRITRABaseRepository<TItem>, new()
     {
         protected Label labelSearchBar { get; set; }

@@ -10,7 +10,7 @@ namespace CyroTro.Xamarin
     public class TranslateExtension : IMarkupExtension
     {
         readonly System.Globalization.CultureInfo ci;
-        const string ResourceId = "CyroTro.Xamarin.Resx.Resources";
+        const string ResourceId = "CyroTro.Xamarin.Resx.LibResource";
 
         public string Text { get; set; }
 

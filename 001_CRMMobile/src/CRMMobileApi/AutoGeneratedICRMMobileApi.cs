@@ -3,9 +3,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using CRMMobile.Models;
-using CRMMobile.CRMMobileApi.requestDto;
 using CRMMobile.CRMMobileApi.responseDto;
-using CRMMobile.Entities;
 using Refit;
 
 namespace CRMMobile.CRMMobileApi {

@@ -614,7 +614,7 @@ namespace CRMMobile.Models
             }
             else
             {
-                atend.ConnectionStatus = ConnectionStatusEnum.NoConnection;
+                atend.ConnectionStatus = ConnectionStatusEnum.FAILURE;
                 atend.Message = atendApiReturn.Message;
             }
 
@@ -624,7 +624,7 @@ namespace CRMMobile.Models
         /// Same call as GetTicketAsync, but asks only for TaskName; on failure it returns an empty
         /// model with no error status set.
         /// </summary>
-        public static async Task<AtendimentoBaseModel> GetTicketTaskNameAsync(int companyId, int locationId, int ticketId, string filtro)
+        public static async Task<AtendimentoBaseModel> GetTicketTaskNameAsync(int companyId, int locationId, int ticketId, string filtro = null)
         {
             APICRMService _APICRMService = new APICRMService();
             string urlComplement

@@ -59,7 +59,7 @@ namespace CRMMobile.Models
             AtendimentoParametrosViewModel[] items)
         {
             var ApiService = new APICRMService();
-            var ParamsApi = SetApiServiceParams(context, ApiRequestTypes.PUT);
+            var ParamsApi = SetApiServiceParams(context, ApiRequestTypes.PutAsync);
             var item = new CrmMultiplesFieldsTicketModel();
             // Only fields that have a value are sent; empty ones are left unchanged.
             var itemsChanged = items.Where(i => !string.IsNullOrEmpty(i.FieldValue));

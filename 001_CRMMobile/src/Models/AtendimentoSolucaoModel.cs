@@ -1,4 +1,3 @@
-using CRMGlobal.Model.Atendimento;
 using CRMMobile.ViewsModel;
 using Newtonsoft.Json;
 using CyroTro.Xamarin;

@@ -23,7 +23,7 @@ namespace CRMMobile.Models
         /// <summary>
         /// A public field, not a property, so it does not raise PropertyChanged.
         /// </summary>
-        public CyroTro.Xamarin.IServices.ConnectionStatusEnum ConnectionStatus = CyroTro.Xamarin.IServices.ConnectionStatusEnum.Online;
+        public CyroTro.Xamarin.IServices.ConnectionStatusEnum ConnectionStatus = CyroTro.Xamarin.IServices.ConnectionStatusEnum.OK;
 
         public string Message { get; set; } = string.Empty;
     }

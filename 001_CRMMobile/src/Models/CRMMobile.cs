@@ -1,4 +1,3 @@
-using CRMGlobal.Model.Sistema;
 using CRMMobile.IServices;
 using CRMMobile.Models;
 using CRMMobile.Resx;
@@ -73,7 +72,7 @@ namespace CRMMobile.Models
             var CompanyId = atd.CompanyField == string.Empty ? 0 : atd.Tickets[0].CompanyId;
             var paramService = CRMMobile.Services.APICRMService.SetApiServiceParams(urlQuery: url);
             paramService.Content = atd.GetJsonFieldsResults(GetTextToSearch(textSearch), CompanyId);
-            paramService.RequestTypes = CyroTro.Xamarin.IServices.ApiRequestTypes.Post;
+            paramService.RequestTypes = CyroTro.Xamarin.IServices.ApiRequestTypes.PostAsync;
 
             var result = new System.Collections.Generic.List<AtendimentoSearchFieldModel>();
             // Blank or whitespace text returns an empty list before any request, leaving HasNext

@@ -84,7 +84,7 @@ namespace CRMMobile.Models
         //Se ele não existir, apenas é utilizado os itens required.
         public List<AtendimentoParametrosViewModel> itensInSetpAndNextStep { get; set; }
 
-        public CrmMultiplesFieldsTicketViewModel(AtendimentoParametrosModel[] pItens, string nextStep)
+        public CrmMultiplesFieldsTicketViewModel(AtendimentoParametrosModel[] pItens, string nextStep = "")
         {
             // The setter runs before itensInSetpAndNextStep is filled, so in the constructor it
             // never rebuilds itensStep.

@@ -1,13 +1,9 @@
-using CRMMobile.CustonRendererRM;
-using CRMMobile.Data.Sql;
 using CRMMobile.IServices;
 using CRMMobile.Models;
 using CRMMobile.Resx;
 using CRMMobile.Services;
 using CRMMobile.Views.Configuracoes;
-using Plugin.DeviceInfo;
 using CyroTro.Xamarin;
-using CyroTro.Xamarin.Api;
 using CyroTro.Xamarin.Services;
 using CyroTro.Models.Api;
 using System;
@@ -56,7 +52,7 @@ namespace CRMMobile.Models
                 Password = Senha
             });
 
-            if (result.Status != SOLRITRALoginStatusEnum.Success)
+            if (result.Status != SOLRITRALoginStatusEnum.LoginOk)
             {
                 token.RequestSuccess = false;
                 token.ErrorMesssage = result.Message;

@@ -16,7 +16,7 @@ namespace CRMMobile.Models
         /// A public field, not a property, so it starts as "no connection to CRM" unless set after
         /// loading.
         /// </summary>
-        public ConnectionStatusEnum ConnectionStatus = ConnectionStatusEnum.NoConnectionWithCRM;
+        public ConnectionStatusEnum ConnectionStatus = ConnectionStatusEnum.FAILURE;
         public string internalId { get; set; }
 
         public FlowsStep[] flowsStepList { get; set; }

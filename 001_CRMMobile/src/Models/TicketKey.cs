@@ -1,4 +1,3 @@
-using CyroTro.Xamarin.Models;
 using SQLite;
 
 namespace CRMMobile.Models

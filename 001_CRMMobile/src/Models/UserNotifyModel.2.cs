@@ -1,8 +1,8 @@
 using CRMMobile.Resx;
 using CRMMobile.Services.Notificacao;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 using CyroTro.Xamarin;
-using CyroTro.Sef;
 using SQLite;
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ namespace CRMMobile.Models
     /// User notification stored in HUSUARIONOTIFICACAO; SendSituation drives the read colour.
     /// </summary>
     [Table("HUSUARIONOTIFICACAO")]
-    public class UserNotifyModel : TicketKey
+    public partial class UserNotifyModel : TicketKey
     {
         private bool _itemselected;
         /// <summary>
@@ -25,6 +25,7 @@ namespace CRMMobile.Models
 
         public int Id { get; set; }
 
+        [JsonProperty("id")]
         public int NotificationId { get; set; }
 
         public string UserCode { get; set; }
@@ -62,6 +63,7 @@ namespace CRMMobile.Models
         /// Swaps the selection image (2 selected, 0 not) and notifies it, because the ImageSelect
         /// setter raises no event.
         /// </summary>
+        [JsonIgnore]
         public bool ItemSelected
         {
             get => _itemselected;
@@ -105,7 +107,8 @@ namespace CRMMobile.Models
         {
             try
             {
-                var data = JsonConvert.DeserializeObject<UserNotifyModel>(resultJson);
+                // Dates in the payload are read as ISO 8601 text by the converter.
+                var data = JsonConvert.DeserializeObject<UserNotifyModel>(resultJson, new IsoDateTimeConverter());
                 return data;
             }
             catch (Exception ex)

@@ -31,8 +31,17 @@ namespace CRMMobile.Services
                 parParams.ParamsQuery.PageSize = 15;
             }
 
-            parParams.RequestTypes = ApiRequestTypes.GET;
+            parParams.RequestTypes = ApiRequestTypes.GetAsync;
             return parParams;
+        }
+
+        /// <summary>
+        /// Same as above without paging: filter and order are added to the query, and url (or
+        /// urlQuery, a url that already carries its own query) is the resource.
+        /// </summary>
+        public static ApiServiceParams SetApiServiceParams(string filter = null, string order = null, string url = null, string urlQuery = null)
+        {
+            return SetApiServiceParams(filter, order, url ?? urlQuery, (int?)null);
         }
 
         public async Task<ApiServiceReturn> CRMApiServiceAccess(ApiServiceParams pApiParams)

@@ -874,7 +874,7 @@ namespace CRMMobile.ViewModels
 
             // Dashes are replaced by spaces first, so RemoveWhiteSpaces is the step that decides
             // what the server receives.
-            string documenNumberWithoutDashes = ExtensionControl.RemoveWhiteSpacesInput.RemoveWhiteSpaces(DocumentNumber.Replace('-', ' '));
+            string documenNumberWithoutDashes = Helpers.ExtensionControl.RemoveWhiteSpacesInput.RemoveWhiteSpaces(DocumentNumber.Replace('-', ' '));
             MainViewModel instance = MainViewModel.GetInstance();
 
             try

@@ -1,6 +1,5 @@
 using CRMMobile.CRMMobileApi;
 using CRMMobile.Helpers;
-using CRMMobile.Messages;
 using CRMMobile.Models;
 using GalaSoft.MvvmLight.Command;
 using Newtonsoft.Json;

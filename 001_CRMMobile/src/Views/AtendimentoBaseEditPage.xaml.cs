@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using CRMMobile.Enums;
 using CRMMobile.Models;
 using CRMMobile.Services.Atendimento;
-using CRMMobile.Services.Compartilhado;
 using CRMMobile.ViewsModel;
 using CyroTro.Xamarin;
 using CyroTro.Xamarin.IServices;
@@ -74,7 +73,7 @@ namespace CRMMobile.Views
 
         private void ConfigurarMensagens()
         {
-            var basePage = ((Home.MasterPage)Application.Current.MainPage).BasePage;
+            var basePage = ((Home.MasterPage)Xamarin.Forms.Application.Current.MainPage).BasePage;
             if (!basePage.ConfigMensagensEditPage)
             {
                 // Subscriptions are registered only while the base page's ConfigMensagensEditPage

@@ -16,7 +16,6 @@ namespace CRMMobile.Views
     using CyroTro.Xamarin;
     using CyroTro.Xamarin.Controls;
     using CyroTro.Xamarin.IServices;
-    using CyroTro.Xamarin.Models;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -1010,7 +1009,7 @@ namespace CRMMobile.Views
                     Page = LastPage,
                     PageSize = 15,
                 },
-                RequestTypes = ApiRequestTypes.Get
+                RequestTypes = ApiRequestTypes.GetAsync
             };
             if (!string.IsNullOrEmpty(FiltroStatus))
             {
@@ -1038,7 +1037,7 @@ namespace CRMMobile.Views
                 Password = ctx.Password,
                 AppServerUrl = ctx?.parametros?.WsPath,
                 ParamsQuery = new ParamsQueryUrl(),
-                RequestTypes = ApiRequestTypes.Get,
+                RequestTypes = ApiRequestTypes.GetAsync,
                 Resource = $"API/construction-projects/v1/tickets/get-coligada-atendente-usuario/{ctx.Username}"
             };
 

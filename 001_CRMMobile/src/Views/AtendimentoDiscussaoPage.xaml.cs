@@ -1,4 +1,3 @@
-using CarouselView.FormsPlugin.Abstractions;
 using CRMMobile.Models;
 using CRMMobile.Resx;
 using CRMMobile.Services;
@@ -161,7 +160,7 @@ namespace CRMMobile.Views
                     CompanyId = viewModelDiscussao.CompanyId,
                     LocationId = viewModelDiscussao.LocationId,
                     TicketId = viewModelDiscussao.TicketId,
-                    UserCreateCode = ContextCrmMobile.CurrentContext.Username,
+                    UserCreateCode = ContextManager.CurrentContext.Username,
                     DiscussionDescription = entryDiscusao.Text,
                     CreateDate = DateTime.Now
 
@@ -177,7 +176,7 @@ namespace CRMMobile.Views
                              $"{atendimentoDiscussoa.CompanyId}|{atendimentoDiscussoa.LocationId}|{atendimentoDiscussoa.TicketId}/discussionDetails";
 
                 ApiServiceParams servieParam = APICRMService.SetApiServiceParams(string.Empty, string.Empty, URL);
-                servieParam.RequestTypes = ApiRequestTypes.POST;
+                servieParam.RequestTypes = ApiRequestTypes.PostAsync;
                 servieParam.Content = JsonConvert.SerializeObject(atendimentoDiscussoa);
 
                 APICRMService appService = new APICRMService();

@@ -4,8 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CRMMobile.ViewModels;
 using CRMMobile.Models;
-using CRMMobile.Constants;
-using CRMMobile.Extensions;
 using CRMMobile.Helpers.Behavior;
 
 namespace CRMMobile.Views

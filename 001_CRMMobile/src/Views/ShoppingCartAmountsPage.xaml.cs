@@ -1,4 +1,3 @@
-using CRMMobile.ViewModels.ShoppingCart;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using static CRMMobile.Views.CRMSMatchVendedorPage;
 namespace CRMMobile.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -1,6 +1,5 @@
 using CRMMobile.Enums;
 using CRMMobile.Models;
-using CRMMobile.Repository.Contratos;
 using CRMMobile.Resx;
 using CRMMobile.Services.Processos.AvancoEtapa;
 using CRMMobile.Views.Tarefas;

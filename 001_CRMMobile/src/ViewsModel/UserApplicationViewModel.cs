@@ -71,7 +71,7 @@ namespace CRMMobile.ViewsModel
 
             APICRMService srv = new APICRMService();
             parmsApi.Content = JsonConvert.SerializeObject(usrApp);
-            parmsApi.RequestTypes = ApiRequestTypes.POST;
+            parmsApi.RequestTypes = ApiRequestTypes.PostAsync;
             await srv.CRMApiServiceAccess(parmsApi);
         }
         
@@ -88,7 +88,7 @@ namespace CRMMobile.ViewsModel
                     APICRMService.SetApiServiceParams(null, parametros, urlPathApi, LastPage);
 
                 APICRMService srv = new APICRMService();
-                parmsApi.RequestTypes = ApiRequestTypes.GET;
+                parmsApi.RequestTypes = ApiRequestTypes.GetAsync;
                 var resultApi = await srv.CRMApiServiceAccess(parmsApi);
 
                 // Any non-null deserialized result counts as the user existing.

@@ -201,7 +201,7 @@ namespace CRMMobile.ViewsModel
                     lista.AddRange(nots.items);
 
                     ItensNotificacao.Clear();
-                    ItensNotificacao.AddRange<UserNotifyModel>(lista);
+                    ItensNotificacao.AddRange(lista);
                 }).Wait();
             }
             catch (Exception)
@@ -288,7 +288,7 @@ namespace CRMMobile.ViewsModel
             Services.APICRMService apiCRMService = new Services.APICRMService();
 
             apiServiceParams.Content = JsonConvert.SerializeObject(usrApp);
-            apiServiceParams.RequestTypes = CyroTro.Xamarin.IServices.ApiRequestTypes.Put;
+            apiServiceParams.RequestTypes = CyroTro.Xamarin.IServices.ApiRequestTypes.PutAsync;
 
             return await apiCRMService.CRMApiServiceAccess(apiServiceParams);
         }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CRMMobile;
-using CRMMobile.Views.Atendimento;
 using CyroTro.Xamarin;
 
 namespace CRMMobile.Services.Atendimento

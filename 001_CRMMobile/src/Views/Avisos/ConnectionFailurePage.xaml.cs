@@ -1,5 +1,4 @@
 using CRMMobile.Resx;
-using CRMMobile.ViewModels.Anonymous;
 using CyroTro.Xamarin;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

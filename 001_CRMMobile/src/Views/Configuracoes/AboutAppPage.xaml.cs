@@ -1,4 +1,3 @@
-using Plugin.DeviceInfo;
 using CyroTro.Xamarin;
 using CyroTro.Xamarin.Controls;
 using System;

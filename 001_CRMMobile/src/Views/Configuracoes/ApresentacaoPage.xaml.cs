@@ -1,5 +1,4 @@
 using CRMMobile.Resx;
-using CRMMobile.ViewModels.Config;
 using CyroTro.Xamarin;
 using System;
 using Xamarin.Forms;

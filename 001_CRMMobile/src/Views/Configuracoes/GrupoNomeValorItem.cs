@@ -1,4 +1,3 @@
-using CyroTro.Xamarin.Utils;
 
 namespace CRMMobile.Views.Configuracoes
 {

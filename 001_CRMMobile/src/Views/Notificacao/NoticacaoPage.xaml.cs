@@ -1,11 +1,9 @@
 using CRMMobile.Enums;
 using CRMMobile.Models;
 using CRMMobile.Resx;
-using CRMMobile.ViewModels.ClassBase;
 using CRMMobile.Views.Avisos;
 using CRMMobile.Views.Tarefas.Classes;
 using CRMMobile.ViewsModel;
-using CyroTro.App.Helpers;
 using CyroTro.Xamarin;
 using System;
 using System.Linq;

@@ -6,7 +6,7 @@ using CRMMobile.Resx;
 using CyroTro.Xamarin;
 using Xamarin.Essentials;
 using CRMMobile.Enums;
-using static CRMMobile.Views.Processos.AtendimentoBasePage;
+using static CRMMobile.Views.AtendimentoBasePage;
 
 namespace CRMMobile.Views.Processos
 {

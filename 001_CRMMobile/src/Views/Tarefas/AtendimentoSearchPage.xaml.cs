@@ -1,4 +1,3 @@
-using br.com.brasatix.crmmobile.localization;
 using CRMMobile.Controls;
 using CRMMobile.Enums;
 using CRMMobile.Models;
@@ -7,7 +6,6 @@ using CRMMobile.Services;
 using CRMMobile.Services.Atendimento;
 using CRMMobile.Views.Avisos;
 using CRMMobile.Views.Tarefas.Classes;
-using CRMMobile.WebServices;
 using Newtonsoft.Json;
 using CyroTro.Xamarin;
 using CyroTro.Xamarin.IServices;
@@ -18,7 +16,6 @@ using System.Timers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using CP = CRMMobile.Views.Tarefas.Classes.CriaAtualizarPaginaAvancoContexto;
 using FE = CRMMobile.Enums.CRMFinalidadeAprovacao;
 
 namespace CRMMobile.Views.Tarefas
@@ -488,7 +485,7 @@ namespace CRMMobile.Views.Tarefas
             if (FilterType == 0)
                 pApiServiceParams.ParamsQuery.OrderBy = "TicketId";
 
-            pApiServiceParams.RequestTypes = CyroTro.Xamarin.IServices.ApiRequestTypes.JSON;
+            pApiServiceParams.RequestTypes = CyroTro.Xamarin.IServices.ApiRequestTypes.GetAsync;
 
             return pApiServiceParams;
         }

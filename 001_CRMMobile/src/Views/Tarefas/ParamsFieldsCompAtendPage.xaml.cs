@@ -1,7 +1,6 @@
 using CRMMobile.Consts;
 using CRMMobile.Models;
 using CRMMobile.Services;
-using CRMMobile.Views.Base;
 using Newtonsoft.Json;
 using System;
 using System.Linq;

@@ -6,7 +6,6 @@ using CRMMobile.Services.Manager;
 using CRMMobile.Views.Processos.AvancoEtapa;
 using CyroTro.Xamarin;
 using CyroTro.Xamarin.IServices;
-using CyroTro.Xamarin.MessageHandler;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -56,7 +55,7 @@ namespace CRMMobile.Services.Processos.AvancoEtapa
                     break;
                 default:
                     res.ParAvanco = await AvancoEtapaClass.GetParamsAvancoEtapaModelAsync(ticket.CompanyId, ticket.LocationId, ticket.TicketId, ParContext);
-                    if (res.ParAvanco.ConnectionStatus == ConnectionStatusEnum.ORDINARY)
+                    if (res.ParAvanco.ConnectionStatus == ConnectionStatusEnum.OK)
                         res.mensagemSucesso = AppResource.CrmProcessoFinalizado;
                     else
                         res.mensagemSucesso = "CONNECTION_FAILURE";

@@ -13,7 +13,7 @@ namespace CRMMobile.Views.Processos.AvancoEtapa
     {
         public static async Task<TicketStepForwardParamModel> GetParamsAvancoEtapaModelAsync(int companyId, int locationId, int ticketId, ContextCrmMobile context)
         {
-            var apiServiceParams = SetApiServiceParams(context, ApiRequestTypes.GET);
+            var apiServiceParams = SetApiServiceParams(context, ApiRequestTypes.GetAsync);
             // The three ids are joined with '|' into one path segment, so the order companyId,
             // locationId, ticketId must match what the route expects.
             apiServiceParams.Resource = $@"API/construction-projects/v1/tickets/step-forward-params/{companyId}|{locationId}|{ticketId}";
@@ -38,7 +38,7 @@ namespace CRMMobile.Views.Processos.AvancoEtapa
 
         public static async Task<TicketStepForwardParamModel> GetParamsAvancoEtapaAprovacaoModelAsync(int companyId, int locationId, int ticketId, ContextCrmMobile context)
         {
-            var apiServiceParams = SetApiServiceParams(context, ApiRequestTypes.GET);
+            var apiServiceParams = SetApiServiceParams(context, ApiRequestTypes.GetAsync);
             apiServiceParams.Resource = $@"API/construction-projects/v1/tickets/step-forward-params-approve/{companyId}|{locationId}|{ticketId}";
 
             var apiCRMService = new APICRMService();
@@ -52,7 +52,7 @@ namespace CRMMobile.Views.Processos.AvancoEtapa
 
         public static async Task<TicketStepForwardParamModel> GetParamsAvancoEtapaReprovacaoModelAsync(int companyId, int locationId, int ticketId, ContextCrmMobile context)
         {
-            var apiServiceParams = SetApiServiceParams(context, ApiRequestTypes.GET);
+            var apiServiceParams = SetApiServiceParams(context, ApiRequestTypes.GetAsync);
             apiServiceParams.Resource = $@"API/construction-projects/v1/tickets/step-forward-params-disapprove/{companyId}|{locationId}|{ticketId}";
 
             var apiCRMService = new APICRMService();
@@ -64,14 +64,14 @@ namespace CRMMobile.Views.Processos.AvancoEtapa
             return result;
         }
 
-        public static async Task ProcessaAvancoEtapaAsync(int companyId, int locationId, int ticketId, ContextCrmMobile context, TicketStepForwardBodyModel ticketBody)
+        public static async Task ProcessaAvancoEtapaAsync(int companyId, int locationId, int ticketId, ContextCrmMobile context, TicketStepForwardBodyModel ticketBody = null)
         {
             // With no body given, a minimal one carrying only the ids is sent, with every step,
             // attendant and cause field left null.
             if (ticketBody == null)
                 ticketBody = GetSimpleBody(companyId, locationId, ticketId);
 
-            var apiServiceParams = SetApiServiceParams(context, ApiRequestTypes.POST);
+            var apiServiceParams = SetApiServiceParams(context, ApiRequestTypes.PostAsync);
             apiServiceParams.Resource = $@"API/construction-projects/v1/tickets/{companyId}|{locationId}|{ticketId}/step-forward";
             apiServiceParams.Content = GetJsonContent(ticketBody);
 

@@ -58,7 +58,7 @@ namespace CRMMobile.Views.Tarefas.Classes
                     Views.Processos.AtendimentoAvancoEtapaErrorViewPage pageViewErros = new Processos.AtendimentoAvancoEtapaErrorViewPage(atendimento, AppResource.MessageBuscarTarefaErro, Navigation);
                     // The error page opens only after the loading popup has closed, through the
                     // close callback.
-                    Device.BeginInvokeOnMainThread(() => { loadPopup?.FecharPopupLoad(() => { pageViewErros.OpenInModal(Navigation); }); });
+                    Device.BeginInvokeOnMainThread(() => { loadPopup?.FecharPopupLoad(true, () => { pageViewErros.OpenInModal(Navigation); }); });
                 }
 
             }
