@@ -21,7 +21,7 @@ namespace CRMMobile
             // with Remember set on.
             if (string.IsNullOrEmpty(Settings.Username) && string.IsNullOrEmpty(Settings.Password))
             {
-                MainPage = new LoginPage();
+                MainPage = new Views.LoginPage();
             }
             else
             {
@@ -33,7 +33,7 @@ namespace CRMMobile
                     IsRemember = true
                 };
 
-                MainPage = new LoginPage();
+                MainPage = new Views.LoginPage();
             }
         }
 

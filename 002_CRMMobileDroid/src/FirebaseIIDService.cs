@@ -2,6 +2,8 @@ using Android.App;
 using CRMMobile.IServices;
 using Firebase.Iid;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CRMMobile.Droid.FirebaseIIDService))]
+
 namespace CRMMobile.Droid
 {
     [Service(Exported = false), IntentFilter(new[] { "com.google.firebase.INSTANCE_ID_EVENT" })]

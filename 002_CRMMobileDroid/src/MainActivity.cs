@@ -10,7 +10,6 @@ using Android.OS;
 using CRMMobile.Droid.GoogleServices;
 using Android.Content;
 using CRMMobile.Consts;
-using CRMMobile.Messages;
 using Xamarin.Essentials;
 
 namespace CRMMobile.Droid

@@ -14,7 +14,6 @@ using CRMMobile.Views;
 using CRMMobile.Views.Home;
 using System.Runtime.CompilerServices;
 using Xamarin.Essentials;
-using CRMMobile.Messages;
 using CyroTro;
 
 namespace CRMMobile.Droid

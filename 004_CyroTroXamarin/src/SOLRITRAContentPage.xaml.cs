@@ -18,6 +18,8 @@ namespace CyroTro.Xamarin {
         public void NotifyPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "") {
             this.PropertyChanged?.Invoke(this,
                 new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+            // Bindings listen to the bindable object's own event, which the event above hides.
+            OnPropertyChanged(propertyName);
         }
 
         private ILoginManager loginManager {

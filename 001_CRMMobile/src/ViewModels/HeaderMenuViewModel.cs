@@ -57,7 +57,7 @@ namespace CRMMobile.ViewModels
 
             // Replacing MainPage discards the current navigation stack, so Back cannot return to
             // signed-in pages.
-            Application.Current.MainPage = new LoginPage();
+            Application.Current.MainPage = new Views.LoginPage();
         }
     }
 }

@@ -6,6 +6,8 @@ using ZXing.Common;
 using ZXing.Mobile;
 using ZXing.Rendering;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CRMMobile.Droid.Services.BarcodeService))]
+
 namespace CRMMobile.Droid.Services
 {
     public class BarcodeService : IBarcodeService

@@ -9,6 +9,8 @@ using Java.IO;
 using Android.Webkit;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(CRMMobile.Droid.Services.FileService))]
+
 namespace CRMMobile.Droid.Services
 {
     public class FileService : IFileService

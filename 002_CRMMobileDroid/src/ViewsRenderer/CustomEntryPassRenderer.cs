@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Graphics.Drawables;
-using CRMMobile.Model;
 using CyroTro.Xamarin;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -15,6 +15,15 @@ using Xamarin.Forms.Platform.Android;
 using ZXing.Net.Mobile.Android;
 using CarouselView.FormsPlugin.Droid;
 
+[assembly: Dependency(typeof(CyroTro.Xamarin.CloseApplication))]
+[assembly: Dependency(typeof(CyroTro.Xamarin.Debugger))]
+[assembly: Dependency(typeof(CyroTro.Xamarin.DeviceManager))]
+[assembly: Dependency(typeof(CyroTro.Xamarin.FileAccessHelper))]
+[assembly: Dependency(typeof(CyroTro.Xamarin.FileManager))]
+[assembly: Dependency(typeof(CyroTro.Xamarin.Localization))]
+[assembly: Dependency(typeof(CyroTro.Xamarin.SoundPlayer))]
+[assembly: Dependency(typeof(CyroTro.Xamarin.Droid.ScreenOrientation))]
+
 namespace CyroTro.Xamarin
 {
     using Android = global::Android;
@@ -282,7 +291,7 @@ namespace CyroTro.Xamarin
 
         public void ShowMessageToast(string message, SOLRITRAToastLengthEnum toastLength)
         {
-            ToastLength argToastLength = (toastLength == SOLRITRAToastLengthEnum.ToastLengthLong) ? ToastLength.Long : ToastLength.Short;
+            ToastLength argToastLength = (toastLength == SOLRITRAToastLengthEnum.Long) ? ToastLength.Long : ToastLength.Short;
             Toast toast = Toast.MakeText(Android.App.Application.Context, message, argToastLength);
             toast.SetGravity(GravityFlags.Center, 0, 0);
             toast.Show();
@@ -867,13 +876,13 @@ namespace CyroTro.Xamarin.Droid
             {
                 switch (orientation)
                 {
-                    case SOLRITRAScreenOrientation.ScreenOrientationPortrait:
+                    case SOLRITRAScreenOrientation.Portrait:
                         // Only sets orientation when it changes, which avoids needless
                         // configuration requests.
                         if (activity.RequestedOrientation != global::Android.Content.PM.ScreenOrientation.Portrait)
                             activity.RequestedOrientation = global::Android.Content.PM.ScreenOrientation.Portrait;
                         break;
-                    case SOLRITRAScreenOrientation.ScreenOrientationLandscape:
+                    case SOLRITRAScreenOrientation.Landscape:
                         if (activity.RequestedOrientation != global::Android.Content.PM.ScreenOrientation.Landscape)
                             activity.RequestedOrientation = global::Android.Content.PM.ScreenOrientation.Landscape;
                         break;

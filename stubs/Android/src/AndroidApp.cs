@@ -181,15 +181,15 @@ namespace Android.App
             Dismiss();
         }
 
+        internal virtual string Kind => "dialog";
         protected virtual string InputText => null;
         protected virtual void Input(string text) => throw new InvalidOperationException("this dialog takes no text");
 
         internal override DeviceDialog CreateDeviceDialog()
         {
-            var order = new List<int>(buttons.Keys);
-            order.Reverse();   // Neutral, Negative, Positive: left to right on screen
+            var order = new List<int>(buttons.Keys);   // Neutral, Negative, Positive: left to right on screen
             var texts = order.ConvertAll(k => buttons[k].Text);
-            return new DeviceDialog(this, "dialog", TitleText, Message, texts,
+            return new DeviceDialog(this, Kind, TitleText, Message, texts,
                 text => PressButton(order[texts.IndexOf(text)]),
                 t => Input(t), () => { if (buttons.ContainsKey((int)DialogButtonType.Negative)) PressButton((int)DialogButtonType.Negative); else Dismiss(); },
                 () => InputText);
@@ -212,15 +212,19 @@ namespace Android.App
 
         public Android.Widget.DatePicker DatePicker { get; }
 
+        internal override string Kind => "date";
         protected override string InputText => DatePicker.DateTime.ToString("yyyy-MM-dd");
 
-        /// <summary>The user turns the wheels to a date (yyyy-MM-dd or dd/MM/yyyy).</summary>
+        /// <summary>The user turns the wheels to a date.</summary>
         protected override void Input(string text)
         {
-            var formats = new[] { "yyyy-MM-dd", "dd/MM/yyyy", "d/M/yyyy" };
-            var date = DateTime.ParseExact(text.Trim(), formats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
+            var date = ParseDate(text);
             DatePicker.UpdateDate(date.Year, date.Month - 1, date.Day);
         }
+
+        /// <summary>A date as the user gives it to the device: yyyy-MM-dd or dd/MM/yyyy.</summary>
+        public static DateTime ParseDate(string text) => DateTime.ParseExact(text.Trim(), new[] { "yyyy-MM-dd", "dd/MM/yyyy", "d/M/yyyy" },
+            System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
 
         public class DateSetEventArgs : EventArgs
         {

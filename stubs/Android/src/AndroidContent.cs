@@ -20,7 +20,7 @@ namespace Android.Content
         public virtual ContentResolver ContentResolver => ContentResolver.Instance;
         public virtual Context ApplicationContext => DeviceHost.Application;
 
-        public virtual Java.IO.File FilesDir => Dir(Path.Combine(DeviceHost.DataDir, "files"));
+        public virtual Java.IO.File FilesDir => Dir(DeviceHost.DataDir);
 
         /// <summary>The app's folder on shared storage (Android/data/&lt;package&gt;/files/&lt;type&gt;), inside the device folder.</summary>
         public virtual Java.IO.File GetExternalFilesDir(string type)

@@ -114,6 +114,9 @@ namespace Android.StandIn
         {
             Shutdown();
             AppAssembly = app ?? throw new ArgumentNullException(nameof(app));
+            // The app's personal folder (Environment.SpecialFolder.Personal, i.e. $HOME here) is its files folder, which
+            // on Android is also Xamarin.Essentials' AppDataDirectory: the device folder.
+            Environment.SetEnvironmentVariable("HOME", DataDir);
             var dir = Path.GetDirectoryName(app.Location);
             ResourcesDir = Path.Combine(dir, "Resources");
             AssetsDir = Path.Combine(dir, "Assets");
@@ -419,6 +422,9 @@ namespace Android.StandIn
 
         /// <summary>Exceptions that escaped to the UI thread (the app would have crashed).</summary>
         public static IReadOnlyList<Exception> Crashes { get { lock (gate) return crashes.ToList(); } }
+
+        /// <summary>An exception that escaped the app on another thread (the app would have crashed).</summary>
+        public static void ReportCrash(Exception e) => OnCrash(e);
 
         static void OnCrash(Exception e)
         {

@@ -74,14 +74,14 @@ namespace Xamarin.Forms.Platform.Android
             Screen?.Detach();
         }
 
-        /// <summary>The app's Start, Resume and Sleep follow the activity: first start, start after restart, stop after pause.</summary>
+        /// <summary>The app's Start, Resume and Sleep follow the activity: start after create, restart after stop, stop after pause.</summary>
         void Move(Step next)
         {
             previous = current;
             current = next;
             if (application == null) return;
             if (previous == Step.Create && current == Step.Start) application.SendStart();
-            else if (previous == Step.Restart && current == Step.Start) application.SendResume();
+            else if (previous == Step.Stop && current == Step.Restart) application.SendResume();
             else if (previous == Step.Pause && current == Step.Stop) application.SendSleep();
         }
 

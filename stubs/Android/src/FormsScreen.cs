@@ -64,10 +64,13 @@ namespace Android.StandIn
         /// shows (navigation, tabbed, flyout), then any popups over it.</summary>
         public IReadOnlyList<Page> ShownPages => shown;
 
+        static bool formsReady;
+
         internal static void InitForms(global::Android.Content.Context context)
         {
             DeviceHost.LoadAppAssemblies();
-            if (Device.PlatformServices is PlatformServices) return;
+            if (formsReady) return;
+            formsReady = true;
             Device.PlatformServices = new PlatformServices();
             Device.Info = new PhoneInfo();
             Device.SetIdiom(TargetIdiom.Phone);
@@ -88,6 +91,7 @@ namespace Android.StandIn
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
             MessagingCenter.Unsubscribe<Page, bool>(this, Page.BusySetSignalName);
+            foreach (var e in enabled.OfType<VisualElement>()) e.FocusChangeRequested -= OnFocusChangeRequested;
             foreach (var o in hooked) Unhook(o);
             hooked.Clear();
             for (int i = shown.Count - 1; i >= 0; i--) ((IPageController)shown[i]).SendDisappearing();
@@ -189,6 +193,7 @@ namespace Android.StandIn
                 if (ve is Page page && page.Width <= 0 && page.Height <= 0)
                     page.Layout(new Rectangle(0, 0, ScreenWidth, ScreenHeight));
                 ve.IsPlatformEnabled = true;
+                ve.FocusChangeRequested += OnFocusChangeRequested;
                 CreateRenderer(ve);
             }
         }
@@ -202,6 +207,62 @@ namespace Android.StandIn
             var renderer = (IVisualElementRenderer)ctor.Invoke(new object[] { Activity });
             renderers[element] = renderer;
             renderer.SetElement(element);
+        }
+
+        /// <summary>The element that has the focus (the keyboard's field), if any.</summary>
+        public VisualElement Focused { get; private set; }
+
+        /// <summary>A finger touches an input: it takes the focus from the one before; a picker opens its list and a date
+        /// picker its calendar (the renderer's dialog when it has one).</summary>
+        public void Touch(VisualElement e)
+        {
+            Focus(e);
+            if (e is Picker picker) OpenPicker(picker);
+            else if (e is DatePicker date && !(GetRenderer(date) is DatePickerRenderer)) OpenDatePicker(date);
+        }
+
+        public void Focus(VisualElement e)
+        {
+            if (Focused != null && Focused != e) SetFocused(Focused, false);
+            SetFocused(e, true);
+        }
+
+        public void ClearFocus()
+        {
+            if (Focused != null) SetFocused(Focused, false);
+        }
+
+        void SetFocused(VisualElement e, bool on)
+        {
+            if (on) Focused = e; else if (Focused == e) Focused = null;
+            if (e.IsFocused != on) ((IElementController)e).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, on);
+        }
+
+        /// <summary>Focus()/Unfocus() from the app: granted, as the native view takes or drops the focus.</summary>
+        void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs args)
+        {
+            var e = (VisualElement)sender;
+            if (args.Focus && (!e.IsEnabled || !e.IsVisible)) { args.Result = false; return; }
+            if (args.Focus) Touch(e); else SetFocused(e, false);
+            args.Result = true;
+        }
+
+        void OpenPicker(Picker picker)
+        {
+            DeviceHost.CloseDialog(picker);
+            DeviceHost.ShowDialog(new DeviceDialog(picker, "picker", picker.Title, null, picker.Items.ToList(),
+                item => { DeviceHost.CloseDialog(picker); picker.SelectedIndex = picker.Items.IndexOf(item); SetFocused(picker, false); },
+                null, () => { DeviceHost.CloseDialog(picker); SetFocused(picker, false); }));
+        }
+
+        void OpenDatePicker(DatePicker date)
+        {
+            var value = date.Date;
+            DeviceHost.CloseDialog(date);
+            DeviceHost.ShowDialog(new DeviceDialog(date, "date", null, null, new[] { "Cancelar", "OK" },
+                b => { DeviceHost.CloseDialog(date); if (b == "OK") date.Date = value; SetFocused(date, false); },
+                t => value = global::Android.App.DatePickerDialog.ParseDate(t),
+                () => { DeviceHost.CloseDialog(date); SetFocused(date, false); }, () => value.ToString("yyyy-MM-dd")));
         }
 
         /// <summary>The renderer made for an element, if any.</summary>

@@ -83,6 +83,14 @@ namespace Android.StandIn
         void Loop()
         {
             SynchronizationContext.SetSynchronizationContext(new LooperSynchronizationContext(this));
+            // The runtime on a device starts with the device's language as the thread culture (e.g. pt-BR).
+            try
+            {
+                var culture = new System.Globalization.CultureInfo(DeviceHost.Locale.Replace('_', '-'));
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = culture;
+            }
+            catch (System.Globalization.CultureNotFoundException) { }
             while (true)
             {
                 Action action;
