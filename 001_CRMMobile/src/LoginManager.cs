@@ -11,6 +11,8 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using static CRMMobile.Services.AuthenticationService;
 
+[assembly: Dependency(typeof(CRMMobile.LoginManager))]
+
 namespace CRMMobile
 {
     /// <summary>

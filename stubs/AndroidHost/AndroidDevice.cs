@@ -25,6 +25,7 @@ namespace AndroidHost
         readonly Assembly app;
         long toastMark;
         int intentMark, crashMark, vibrationMark, soundMark;
+        long timerMark;
         readonly List<string> notes = new List<string>();
 
         /// <param name="app">The app's assembly (default: CRMMobile.Droid).</param>
@@ -46,6 +47,12 @@ namespace AndroidHost
         /// <summary>How long the screen must stay the same (UI thread idle, no HTTP request open) to count as settled.</summary>
         public TimeSpan StableFor { get; set; } = TimeSpan.FromMilliseconds(400);
 
+        /// <summary>The same, when the command started timers (a Task.Delay, say) that the UI thread does not see.</summary>
+        public TimeSpan StableForWithTimers { get; set; } = TimeSpan.FromMilliseconds(1500);
+
+        /// <summary>How long `scan` holds the picture in front of the camera at most.</summary>
+        public TimeSpan ScanFor { get; set; } = TimeSpan.FromSeconds(5);
+
         public string DeviceDir => DeviceHost.DataDir;
 
         /// <summary>Switches the phone on and taps the app's icon; returns the first screen of the app after its launcher.</summary>
@@ -54,7 +61,20 @@ namespace AndroidHost
             Mark();
             DeviceHost.Boot(app);
             DeviceHost.Launch();
-            return WaitForApp();
+            return LauncherScreen() + WaitForApp();
+        }
+
+        /// <summary>The launcher's own screen (a splash) as it first shows, when it is not the app's Forms activity.</summary>
+        string LauncherScreen()
+        {
+            for (var until = DateTime.UtcNow.AddSeconds(3); DateTime.UtcNow < until; Thread.Sleep(20))
+            {
+                var current = DeviceHost.CurrentActivity;
+                if (current is Xamarin.Forms.Platform.Android.FormsAppCompatActivity) return "";
+                if (current != null && current.GetType() == DeviceHost.LauncherActivity && current.ContentView != null)
+                    return Read().Text;
+            }
+            return "";
         }
 
         /// <summary>Waits while the launcher (splash) is up: until a Forms activity shows its app, another activity
@@ -108,6 +128,7 @@ namespace AndroidHost
             crashMark = DeviceHost.Crashes.Count;
             vibrationMark = DeviceState.Vibrations.Count;
             soundMark = DeviceHost.Sounds.Count;
+            timerMark = Timer.ActiveCount;
             notes.Clear();
         }
 
@@ -126,8 +147,9 @@ namespace AndroidHost
                     continue;
                 }
                 var s = Screen();
+                var window = Timer.ActiveCount > timerMark ? StableForWithTimers : StableFor;
                 if (s != last) { last = s; since = DateTime.UtcNow; }
-                else if (DateTime.UtcNow - since >= StableFor) return s;
+                else if (DateTime.UtcNow - since >= window) return s;
                 Thread.Sleep(50);
             }
             return Screen();
@@ -226,8 +248,15 @@ namespace AndroidHost
                 (DeviceHost.CurrentActivity as Xamarin.Forms.Platform.Android.FormsAppCompatActivity)?.Screen?.ShownPages
                     .SelectMany(p => p.Descendants()).OfType<ZXing.Net.Mobile.Forms.ZXingScannerView>().LastOrDefault(v => v.IsVisible))
                 ?? throw new InvalidOperationException("no camera scanner is on the screen");
-            // The camera's frames are analysed off the UI thread.
-            var result = Task.Run(() => scanner.ProcessFrame(gray, w, h)).Result;
+            // The code is held in front of the camera: frames keep coming (off the UI thread, as the camera delivers
+            // them) until the scanner reads one or ScanFor passes.
+            ZXing.Result result = null;
+            var until = DateTime.UtcNow + ScanFor;
+            while (result == null && DateTime.UtcNow < until)
+            {
+                result = Task.Run(() => scanner.ProcessFrame(gray, w, h)).Result;
+                if (result == null) Thread.Sleep(scanner.Options?.DelayBetweenAnalyzingFrames ?? 150);
+            }
             notes.Add(result == null ? "scan: no code read" : $"scan: {result.BarcodeFormat} \"{result.Text}\"");
             return Settle();
         }
@@ -284,9 +313,9 @@ namespace AndroidHost
             key = key.Trim();
             var all = Targets();
             if (all.Count == 0) throw new InvalidOperationException("nothing is on the screen");
+            // Only the top layer takes touches: a dialog, else the top popup, else an open flyout, else the page.
             int top = all.Max(t => t.Layer);
-            var reachable = all.Where(t => t.Layer == top || (top < 100 && top >= 10 && t.Layer >= 10)).ToList();
-            if (top < 10) reachable = all.ToList();
+            var reachable = all.Where(t => t.Layer == top).ToList();
             bool Usable(Target t) => typing ? t.Typeable : t.Tappable;
             foreach (var match in new Func<string, bool>[]
             {
@@ -306,15 +335,22 @@ namespace AndroidHost
             throw new InvalidOperationException($"nothing called \"{key}\" is on the screen");
         }
 
-        /// <summary>A touch outside the top popup (Rg.Plugins.Popup): it closes when the popup allows it.</summary>
+        /// <summary>A touch outside the top popup (Rg.Plugins.Popup), which closes when the popup allows it, or outside an
+        /// open flyout, which closes.</summary>
         bool TapOutside()
         {
             return DeviceHost.MainLooper.Invoke(() =>
             {
                 var screen = (DeviceHost.CurrentActivity as Xamarin.Forms.Platform.Android.FormsAppCompatActivity)?.Screen;
                 var popup = screen?.ModalStack.LastOrDefault();
-                if (popup == null || !FormsScreen.IsPopup(popup)) return false;
-                popup.GetType().GetMethod("SendBackgroundClick")?.Invoke(popup, null);
+                if (popup != null && FormsScreen.IsPopup(popup))
+                {
+                    popup.GetType().GetMethod("SendBackgroundClick")?.Invoke(popup, null);
+                    return true;
+                }
+                var flyout = screen?.ShownPages.OfType<FlyoutPage>().FirstOrDefault(f => f.IsPresented);
+                if (flyout == null) return false;
+                flyout.IsPresented = false;
                 return true;
             });
         }

@@ -8,20 +8,25 @@ namespace AndroidHost
         public static int Main(string[] args)
         {
             Console.OutputEncoding = System.Text.Encoding.UTF8;
+            // The screen goes to standard output; the app's own Console output goes to the device's logcat, as on Android.
+            var screen = Console.Out;
+            Console.SetOut(Android.StandIn.DeviceHost.LogcatWriter());
             using (var device = new AndroidDevice())
             {
                 Console.Error.WriteLine("device folder: " + device.DeviceDir);
-                Console.Write(device.Start());
-                Console.WriteLine("commands: type TARGET TEXT | tap TARGET | back | network off|on | push JSON | open-notification N | scan PNGFILE | launch | screen | quit");
+                screen.WriteLine("commands: type TARGET TEXT | tap TARGET | back | network off|on | push JSON | open-notification N | scan PNGFILE | launch | screen | quit");
+                // Each screen ends with a line "----", so a program typing the commands knows where it ends.
+                screen.Write(device.Start());
+                screen.WriteLine("----");
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {
                     line = line.Trim();
                     if (line == "quit" || line == "exit") break;
                     if (line.Length == 0) continue;
-                    Console.WriteLine("----");
-                    try { Console.Write(device.Execute(line)); }
-                    catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); Console.Write(device.Screen()); }
+                    try { screen.Write(device.Execute(line)); }
+                    catch (Exception e) { screen.WriteLine("error: " + (e.InnerException ?? e).Message); screen.Write(device.Screen()); }
+                    screen.WriteLine("----");
                 }
             }
             return 0;

@@ -69,7 +69,8 @@ namespace AndroidHost
             }
             else
             {
-                Line("", "activity: " + activity.GetType().Name);
+                var orientation = activity.RequestedOrientation;
+                Line("", "activity: " + activity.GetType().Name + (orientation == Android.Content.PM.ScreenOrientation.Unspecified ? "" : $" ({orientation.ToString().ToLowerInvariant()})"));
                 if (activity is Xamarin.Forms.Platform.Android.FormsAppCompatActivity forms && forms.Screen != null)
                     ReadForms(screen = forms.Screen);
                 else if (activity.ContentView != null)
@@ -123,13 +124,18 @@ namespace AndroidHost
             switch (page)
             {
                 case FlyoutPage f:
+                    // An open drawer covers the detail: touches reach only the drawer (a touch outside closes it).
+                    int saved = layer;
                     if (f.IsPresented)
                     {
+                        Line(indent, "detail (under the open flyout):");
+                        ReadPage(f.Detail, indent, null, f);
+                        layer = Math.Max(layer, 5);
                         Line(indent, "flyout:");
                         ReadPage(f.Flyout, indent + "  ");
-                        Line(indent, "detail (behind the flyout):");
+                        layer = saved;
                     }
-                    ReadPage(f.Detail, indent, null, f);
+                    else ReadPage(f.Detail, indent, null, f);
                     return;
                 case NavigationPage n:
                     ReadPage(n.CurrentPage, indent, n, flyout);
@@ -175,7 +181,7 @@ namespace AndroidHost
             for (var t = owner.GetType(); t != null && t.Assembly != typeof(Element).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                     if (typeof(Element).IsAssignableFrom(f.FieldType) && f.GetValue(owner) is Element e && !fieldNames.ContainsKey(e))
-                        fieldNames[e] = f.Name;
+                        fieldNames[e] = f.Name.StartsWith("<") ? f.Name.Substring(1, f.Name.IndexOf('>') - 1) : f.Name;
         }
 
         string Name(Element e)
@@ -315,10 +321,9 @@ namespace AndroidHost
                 case BoxView _:
                     return;
             }
-            if (e.GetType().FullName == "ZXing.Net.Mobile.Forms.ZXingScannerView")
+            if (e is ZXing.Net.Mobile.Forms.ZXingScannerView scanner)
             {
-                var scanning = (bool)e.GetType().GetProperty("IsScanning").GetValue(e);
-                Line(indent, $"camera: barcode scanner{(scanning ? " (scanning)" : "")}{Hash(name)}");
+                Line(indent, $"camera: barcode scanner{(scanner.IsScanning ? " (scanning)" : "")}{Hash(name)}");
                 Add("scanner", e, null, null, name, "scanner");
                 return;
             }

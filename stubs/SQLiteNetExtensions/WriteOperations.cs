@@ -11,15 +11,20 @@ namespace SQLiteNetExtensions.Extensions
 {
     public static class WriteOperations
     {
+        /// <summary>A new row (auto-increment key not set yet) is inserted and gets its key; a row with a key is replaced.</summary>
         public static void InsertOrReplaceWithChildren(this SQLiteConnection conn, object element, bool recursive = false)
         {
-            conn.InsertOrReplace(element);
+            var pk = conn.GetMapping(element.GetType()).PK;
+            if (pk != null && pk.IsAutoInc && Convert.ToInt64(pk.GetValue(element)) == 0)
+                conn.Insert(element);
+            else
+                conn.InsertOrReplace(element);
         }
 
         public static void InsertOrReplaceAllWithChildren(this SQLiteConnection conn, IEnumerable elements, bool recursive = false)
         {
             foreach (var element in elements)
-                conn.InsertOrReplace(element);
+                conn.InsertOrReplaceWithChildren(element, recursive);
         }
     }
 

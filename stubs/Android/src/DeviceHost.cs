@@ -114,9 +114,14 @@ namespace Android.StandIn
         {
             Shutdown();
             AppAssembly = app ?? throw new ArgumentNullException(nameof(app));
-            // The app's personal folder (Environment.SpecialFolder.Personal, i.e. $HOME here) is its files folder, which
-            // on Android is also Xamarin.Essentials' AppDataDirectory: the device folder.
-            Environment.SetEnvironmentVariable("HOME", DataDir);
+            // On Android the app's personal folder (Environment.SpecialFolder.Personal) is its files folder, which is also
+            // Xamarin.Essentials' AppDataDirectory: here the device folder. .NET reads it from $HOME and the XDG user dirs.
+            var data = DataDir;
+            var config = Path.Combine(data, ".config");
+            Directory.CreateDirectory(config);
+            File.WriteAllText(Path.Combine(config, "user-dirs.dirs"), $"XDG_DOCUMENTS_DIR=\"{data}\"\n");
+            Environment.SetEnvironmentVariable("HOME", data);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             var dir = Path.GetDirectoryName(app.Location);
             ResourcesDir = Path.Combine(dir, "Resources");
             AssetsDir = Path.Combine(dir, "Assets");
@@ -418,6 +423,26 @@ namespace Android.StandIn
             }
             if (Environment.GetEnvironmentVariable("CRM_LOGCAT") == "1") Console.Error.WriteLine(line);
             return line.Length;
+        }
+
+        /// <summary>A writer whose lines go to logcat (where an app's Console output goes on Android).</summary>
+        public static TextWriter LogcatWriter(string tag = "mono-stdout") => new LogcatTextWriter(tag);
+
+        sealed class LogcatTextWriter : TextWriter
+        {
+            readonly string tag;
+            readonly System.Text.StringBuilder line = new System.Text.StringBuilder();
+            public LogcatTextWriter(string tag) => this.tag = tag;
+            public override System.Text.Encoding Encoding => System.Text.Encoding.UTF8;
+
+            public override void Write(char value)
+            {
+                lock (line)
+                {
+                    if (value == '\n') { WriteLog('I', tag, line.ToString().TrimEnd('\r')); line.Clear(); }
+                    else line.Append(value);
+                }
+            }
         }
 
         /// <summary>Exceptions that escaped to the UI thread (the app would have crashed).</summary>

@@ -122,6 +122,12 @@ namespace Android.StandIn
                 p.PropertyChanged += OnPagePropertyChanged;
                 p.DescendantAdded += OnDescendantAdded;
             }
+            if (o is INavigationPageController n)
+            {
+                n.PushRequested += OnTransition;
+                n.PopRequested += OnTransition;
+                n.PopToRootRequested += OnTransition;
+            }
         }
 
         void Unhook(object o)
@@ -131,6 +137,21 @@ namespace Android.StandIn
                 p.PropertyChanged -= OnPagePropertyChanged;
                 p.DescendantAdded -= OnDescendantAdded;
             }
+            if (o is INavigationPageController n)
+            {
+                n.PushRequested -= OnTransition;
+                n.PopRequested -= OnTransition;
+                n.PopToRootRequested -= OnTransition;
+            }
+        }
+
+        /// <summary>A navigation page's push or pop is a transition the native side runs: it ends on a later pass of the
+        /// UI thread (a pop takes effect only then, as on Android).</summary>
+        void OnTransition(object sender, NavigationRequestedEventArgs args)
+        {
+            var done = new TaskCompletionSource<bool>();
+            DeviceHost.MainLooper.Post(() => done.TrySetResult(true));
+            args.Task = done.Task;
         }
 
         /// <summary>Brings the shown pages up to date: new ones are enabled, laid out and get Appearing; gone ones get Disappearing.</summary>
@@ -283,7 +304,8 @@ namespace Android.StandIn
             return false;
         }
 
-        bool Mine(Page page) => !detached && (page == null || shown.Contains(page) || FindApplication(page) == Application);
+        /// <summary>A page of this activity: one it enabled (a page sends alerts only once enabled) or one under its application.</summary>
+        bool Mine(Page page) => !detached && (page == null || enabled.Contains(page) || FindApplication(page) == Application);
 
         static Application FindApplication(Element e)
         {
