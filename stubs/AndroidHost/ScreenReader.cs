@@ -166,7 +166,7 @@ namespace AndroidHost
             foreach (var item in items)
             {
                 var label = !string.IsNullOrEmpty(item.Text) ? item.Text : item.IconImageSource?.ToString() ?? "?";
-                bar.Add((item.Order == ToolbarItemOrder.Secondary ? "[⋮ " : "[") + label + "]" + (((IMenuItemController)item).IsEnabled ? "" : "(disabled)"));
+                bar.Add((item.Order == ToolbarItemOrder.Secondary ? "[⋮ " : "[") + label + Badge(item) + "]" + (((IMenuItemController)item).IsEnabled ? "" : "(disabled)"));
                 var it = item;
                 Add("toolbar", item, ((IMenuItemController)item).IsEnabled ? () => ((IMenuItemController)it).Activate() : (Action)null, null,
                     item.Text, Name(item), (item.IconImageSource as FileImageSource)?.File);
@@ -174,6 +174,17 @@ namespace AndroidHost
             if (bar.Count > 0) Line(indent + "  ", "toolbar: " + string.Join(" ", bar));
             if (page is ContentPage cp) ReadView(cp.Content, indent + "  ");
             else foreach (var child in page.LogicalChildren.OfType<View>()) ReadView(child, indent + "  ");
+        }
+
+        /// <summary>The text the native menu item's icon draws over itself (a badge), as " (2)".</summary>
+        string Badge(ToolbarItem item)
+        {
+            if (!(screen?.Activity.ContentView is AndroidX.AppCompat.Widget.Toolbar toolbar)) return "";
+            var icon = ((ToolbarMenu)toolbar.Menu).Find(item)?.Icon;
+            if (!(icon is Android.Graphics.Drawables.LayerDrawable)) return "";
+            var canvas = new Android.Graphics.Canvas();
+            icon.Draw(canvas);
+            return canvas.Texts.Count == 0 ? "" : " (" + canvas.Texts[canvas.Texts.Count - 1] + ")";
         }
 
         void CollectFieldNames(object owner)

@@ -22,6 +22,7 @@ using CarouselView.FormsPlugin.Droid;
 [assembly: Dependency(typeof(CyroTro.Xamarin.FileManager))]
 [assembly: Dependency(typeof(CyroTro.Xamarin.Localization))]
 [assembly: Dependency(typeof(CyroTro.Xamarin.SoundPlayer))]
+[assembly: Dependency(typeof(CyroTro.Xamarin.ToolbarItemBadgeService))]
 [assembly: Dependency(typeof(CyroTro.Xamarin.Droid.ScreenOrientation))]
 
 namespace CyroTro.Xamarin
@@ -861,6 +862,25 @@ namespace CyroTro.Xamarin
 
         public override void SetColorFilter(Android.Graphics.ColorFilter cf)
         {
+        }
+    }
+
+    /// <summary>
+    /// Draws the count over the toolbar item's icon in the activity's action bar, through BadgeDrawable.
+    /// </summary>
+    public class ToolbarItemBadgeService : IToolbarItemBadgeService
+    {
+        public void SetBadge(Page page, ToolbarItem item, int value)
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                Activity activity = (Activity)SOLRITRAMainActivity.activity;
+                var toolbar = activity.FindViewById<AndroidX.AppCompat.Widget.Toolbar>(activity.Resources.GetIdentifier("toolbar", "id", activity.PackageName));
+                // The action bar holds the page's items in order; an item not shown there gets no badge.
+                int index = page.ToolbarItems.IndexOf(item);
+                if (toolbar != null && index >= 0 && index < toolbar.Menu.Size())
+                    BadgeDrawable.SetBadgeText(activity, toolbar.Menu.GetItem(index), value, Android.Graphics.Color.Rgb(255, 0, 0), Android.Graphics.Color.White);
+            });
         }
     }
 }

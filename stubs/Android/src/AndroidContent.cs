@@ -194,6 +194,10 @@ namespace Android.Content.Res
 
         public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
 
+        /// <summary>The id of the app's resource of that type ("id", "layout", ...) and name; 0 when there is none.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage) =>
+            DeviceHost.AppResources.Value(char.ToUpperInvariant(defType[0]) + defType.Substring(1), name) ?? 0;
+
         /// <summary>Framework strings (Android.Resource.String) and the app's strings (values/strings.xml).</summary>
         public string GetString(int id)
         {

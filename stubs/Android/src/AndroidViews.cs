@@ -44,6 +44,12 @@ namespace Android.Views
         IMenuItem SetIcon(Drawable icon);
     }
 
+    public interface IMenu
+    {
+        int Size();
+        IMenuItem GetItem(int index);
+    }
+
     public class View : Java.Lang.Object
     {
         public View(Context context) => Context = context;

@@ -79,3 +79,43 @@ namespace AndroidX.AppCompat.App
 {
     public class AppCompatActivity : Activity { }
 }
+
+namespace AndroidX.AppCompat.Widget
+{
+    /// <summary>The action bar: its menu holds one item for each toolbar item of the page shown (device side: FormsScreen).</summary>
+    public class Toolbar : Android.Views.ViewGroup
+    {
+        public Toolbar(Android.Content.Context context) : base(context) { }
+
+        public Android.Views.IMenu Menu { get; } = new Android.StandIn.ToolbarMenu();
+    }
+}
+
+namespace Android.StandIn
+{
+    /// <summary>The toolbar's menu: an item per Xamarin.Forms toolbar item, with the item's icon.</summary>
+    public sealed class ToolbarMenu : Android.Views.IMenu
+    {
+        public sealed class Item : Android.Views.IMenuItem
+        {
+            public Xamarin.Forms.ToolbarItem ToolbarItem { get; internal set; }
+            public Android.Graphics.Drawables.Drawable Icon { get; private set; }
+            public Android.Views.IMenuItem SetIcon(Android.Graphics.Drawables.Drawable icon) { Icon = icon; return this; }
+        }
+
+        readonly System.Collections.Generic.List<Item> items = new System.Collections.Generic.List<Item>();
+
+        public int Size() => items.Count;
+        public Android.Views.IMenuItem GetItem(int index) => items[index];
+        public Item Find(Xamarin.Forms.ToolbarItem toolbarItem) => items.Find(i => i.ToolbarItem == toolbarItem);
+
+        /// <summary>Rebuilt when another set of toolbar items shows, as Android recreates the options menu.</summary>
+        public void Show(System.Collections.Generic.IList<Xamarin.Forms.ToolbarItem> toolbarItems)
+        {
+            if (items.Count == toolbarItems.Count && items.TrueForAll(i => toolbarItems.Contains(i.ToolbarItem))) return;
+            items.Clear();
+            foreach (var t in toolbarItems)
+                items.Add(new Item { ToolbarItem = t }.SetIcon(t.IconImageSource == null ? null : new Android.Graphics.Drawables.ColorDrawable(Android.Graphics.Color.White)) as Item);
+        }
+    }
+}

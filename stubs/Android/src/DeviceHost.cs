@@ -546,6 +546,7 @@ namespace Android.StandIn
                 case "ImageView": view = new Android.Widget.ImageView(context); break;
                 case "LinearLayout": view = new Android.Widget.LinearLayout(context); break;
                 case "FrameLayout": view = new Android.Widget.FrameLayout(context); break;
+                case "androidx.appcompat.widget.Toolbar": view = new AndroidX.AppCompat.Widget.Toolbar(context); break;
                 default: view = e.HasElements ? new Android.Views.ViewGroup(context) : new Android.Views.View(context); break;
             }
             var id = (string)e.Attribute(android + "id");

@@ -53,6 +53,8 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (!Forms.IsInitialized) throw new InvalidOperationException("Call Forms.Init(Context, Bundle) before LoadApplication.");
             this.application = application ?? throw new ArgumentNullException(nameof(application));
+            // The action bar of the pages, from the app's Toolbar layout.
+            if (ToolbarResource != 0 && ContentView == null) SetContentView(ToolbarResource);
             Xamarin.Forms.Application.SetCurrentApplication(application);
             Screen?.Detach();
             Screen = new FormsScreen(this, application);

@@ -174,8 +174,18 @@ namespace Android.StandIn
                     foreach (var p in now)
                         if (!old.Contains(p)) ((IPageController)p).SendAppearing();
                 } while (dirty);
+                ShowToolbarItems();
             }
             finally { syncing = false; }
+        }
+
+        /// <summary>The action bar's menu shows the toolbar items of the page on top of the navigation.</summary>
+        void ShowToolbarItems()
+        {
+            if (!(Activity.ContentView is AndroidX.AppCompat.Widget.Toolbar toolbar)) return;
+            var page = shown.LastOrDefault(p => !IsPopup(p) && p.Parent is NavigationPage);
+            var items = page == null ? new List<ToolbarItem>() : page.ToolbarItems.Concat(((NavigationPage)page.Parent).ToolbarItems).ToList();
+            ((ToolbarMenu)toolbar.Menu).Show(items);
         }
 
         List<Page> ComputeShown()
