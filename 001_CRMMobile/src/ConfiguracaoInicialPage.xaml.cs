@@ -82,8 +82,8 @@ namespace CRMMobile
                 frameWait.IsVisible = true;
             });
 
-            // Blocking call on the background thread. The address is checked only; nothing is
-            // saved here.
+            // Blocking call on the background thread. ServiceExists saves the address as WsPath
+            // when the server answers.
             rest = authenticationService.ServiceExists(this.txtEnderecoURL.Text);
 
             Device.BeginInvokeOnMainThread(() =>

@@ -4,8 +4,8 @@ using CyroTro.Xamarin;
 namespace CRMMobile
 {
 	/// <summary>
-	/// The password in Senha and ps is shared. Usuario is stored in column "Us" and ps in column
-	/// "Token".
+	/// The password in Senha and ps is shared. Usuario is stored in column "Us" and ps, encrypted,
+	/// in column "Token" (through the Token property).
 	/// </summary>
 	[SQLite.Table ("Users")]
 	public class User : SOLRITRARecord
@@ -35,7 +35,7 @@ namespace CRMMobile
         /// Kept encrypted in the column and decrypted on read. An empty value is stored as an empty
         /// string and never encrypted, and an empty ps means no saved login.
         /// </summary>
-        [SQLite.Column("Token")]
+        [SQLite.Ignore]
         public string ps
         {
             get
@@ -61,6 +61,16 @@ namespace CRMMobile
                 else
                     _ps = String.Empty;
             }
+        }
+
+        /// <summary>
+        /// The encrypted ps as the column holds it: the database reads and writes this one, not ps.
+        /// </summary>
+        [SQLite.Column("Token")]
+        public string Token
+        {
+            get { return _ps; }
+            set { _ps = value; }
         }
     }
 }

@@ -26,6 +26,7 @@ namespace AndroidHost
         long toastMark;
         int intentMark, crashMark, vibrationMark, soundMark;
         long timerMark;
+        string clipboardMark;
         readonly List<string> notes = new List<string>();
 
         /// <param name="app">The app's assembly (default: CRMMobile.Droid).</param>
@@ -104,6 +105,7 @@ namespace AndroidHost
             foreach (var i in DeviceHost.ExternalIntents.Skip(intentMark)) sb.Append("sent to another app: ").Append(Describe(i)).Append('\n');
             foreach (var v in DeviceState.Vibrations.Skip(vibrationMark)) sb.Append("vibration: ").Append((int)v.TotalMilliseconds).Append(" ms\n");
             foreach (var s in DeviceHost.Sounds.Skip(soundMark)) sb.Append("sound: ").Append(s).Append('\n');
+            if (DeviceState.ClipboardText != clipboardMark) sb.Append("clipboard: ").Append(DeviceState.ClipboardText).Append('\n');
             foreach (var c in DeviceHost.Crashes.Skip(crashMark)) sb.Append("crash: ").Append(c.GetType().Name).Append(": ").Append(c.Message).Append('\n');
             foreach (var n in notes) sb.Append("> ").Append(n).Append('\n');
             return sb.ToString();
@@ -129,6 +131,7 @@ namespace AndroidHost
             vibrationMark = DeviceState.Vibrations.Count;
             soundMark = DeviceHost.Sounds.Count;
             timerMark = Timer.ActiveCount;
+            clipboardMark = DeviceState.ClipboardText;
             notes.Clear();
         }
 

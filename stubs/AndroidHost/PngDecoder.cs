@@ -9,9 +9,11 @@ namespace AndroidHost
     static class PngDecoder
     {
         /// <summary>Gray pixels (row by row, transparent parts over white) of a non-interlaced PNG of any colour type.</summary>
-        public static byte[] ReadLuminance(string path, out int width, out int height)
+        public static byte[] ReadLuminance(string path, out int width, out int height) => ReadLuminance(File.ReadAllBytes(path), out width, out height, path);
+
+        /// <summary>The same, for a PNG in memory (a picture the app made).</summary>
+        public static byte[] ReadLuminance(byte[] data, out int width, out int height, string path = "the picture")
         {
-            var data = File.ReadAllBytes(path);
             var signature = new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
             for (int i = 0; i < 8; i++)
                 if (data.Length < 8 || data[i] != signature[i]) throw new InvalidDataException(path + " is not a PNG file");

@@ -11,6 +11,9 @@ namespace AndroidHost
             // The screen goes to standard output; the app's own Console output goes to the device's logcat, as on Android.
             var screen = Console.Out;
             Console.SetOut(Android.StandIn.DeviceHost.LogcatWriter());
+            // "--network off": the phone is switched on with its network off (as in airplane mode).
+            int network = Array.IndexOf(args, "--network");
+            if (network >= 0 && network + 1 < args.Length) Xamarin.Essentials.StandIn.DeviceState.SetNetwork(args[network + 1] != "off");
             using (var device = new AndroidDevice())
             {
                 Console.Error.WriteLine("device folder: " + device.DeviceDir);

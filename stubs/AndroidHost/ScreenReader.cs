@@ -29,6 +29,7 @@ namespace AndroidHost
     sealed class ScreenReader
     {
         static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        static readonly ConditionalWeakTable<StreamImageSource, string> pictures = new ConditionalWeakTable<StreamImageSource, string>();
 
         readonly StringBuilder text = new StringBuilder();
         readonly List<Target> targets = new List<Target>();
@@ -152,7 +153,8 @@ namespace AndroidHost
             }
             Line(indent, $"page: {page.GetType().Name}" + (string.IsNullOrEmpty(page.Title) ? "" : $" \"{page.Title}\""));
             var bar = new List<string>();
-            if (nav != null && nav.Navigation.NavigationStack.Count > 1 && NavigationPage.GetHasBackButton(page))
+            // A page without the navigation bar has no up arrow; the back key still works.
+            if (nav != null && nav.Navigation.NavigationStack.Count > 1 && NavigationPage.GetHasBackButton(page) && NavigationPage.GetHasNavigationBar(page))
             {
                 bar.Add("[←]");
                 Add("up", nav, () => nav.PopAsync(), null, "←", "up");
@@ -312,7 +314,7 @@ namespace AndroidHost
                 {
                     var tap = TapOf(img);
                     if (tap == null && name == null) return;
-                    var file = (img.Source as FileImageSource)?.File ?? img.Source?.ToString();
+                    var file = (img.Source as FileImageSource)?.File ?? (img.Source is StreamImageSource ss ? pictures.GetValue(ss, Picture) : img.Source?.ToString());
                     Line(indent, $"image: {file}{(tap != null ? " (tappable)" : "")}{Hash(name)}");
                     Add("image", img, tap, null, name, img.AutomationId, file);
                     return;
@@ -347,6 +349,23 @@ namespace AndroidHost
                 : e is Layout<View> lay ? lay.Children
                 : e.LogicalChildren;
             foreach (var c in children.ToList()) ReadView(c, indent);
+        }
+
+        /// <summary>A picture the app made (a PNG stream): its size, and the barcode in it when there is one.</summary>
+        static string Picture(StreamImageSource source)
+        {
+            try
+            {
+                var stream = source.Stream(System.Threading.CancellationToken.None).Result;
+                var png = new System.IO.MemoryStream();
+                if (stream.CanSeek) stream.Position = 0;
+                stream.CopyTo(png);
+                if (stream.CanSeek) stream.Position = 0;
+                var gray = PngDecoder.ReadLuminance(png.ToArray(), out int w, out int h);
+                var code = new ZXing.BarcodeReaderGeneric().Decode(new ZXing.RGBLuminanceSource(gray, w, h, ZXing.RGBLuminanceSource.BitmapFormat.Gray8));
+                return $"picture {w}x{h}" + (code == null ? "" : $" with {code.BarcodeFormat} \"{code.Text}\"");
+            }
+            catch (Exception e) { return "picture (not read: " + (e.InnerException ?? e).Message + ")"; }
         }
 
         void ReadList(ListView lv, string indent, string name)

@@ -91,10 +91,11 @@ namespace CRMMobile.Tests
         public string Screen { get; private set; }
 
         /// <param name="deviceDir">The device's folder: a new one unless the test restarts the same phone.</param>
-        public Phone(string deviceDir = null)
+        /// <param name="arguments">The host's options, e.g. "--network off".</param>
+        public Phone(string deviceDir = null, string arguments = "")
         {
             DeviceDir = deviceDir ?? Directory.CreateTempSubdirectory("crm-device-").FullName;
-            process = Programs.Start("AndroidHost", "", DeviceDir);
+            process = Programs.Start("AndroidHost", arguments, DeviceDir);
             process.OutputDataReceived += (s, e) => { if (e.Data == null) lines.CompleteAdding(); else lines.Add(e.Data); };
             process.ErrorDataReceived += (s, e) => { };
             process.BeginOutputReadLine();

@@ -49,7 +49,7 @@ namespace CRMMobile.Views.Configuracoes
 
           await SOLRITRAApplication.ShowMessageSucess(AppResource.CrmMsgEndAtualizado);
 
-          var loginPage = new LoginPage();
+          var loginPage = new CRMMobile.LoginPage();
           // Replacing the main page, instead of pushing onto the stack, leaves no way to navigate
           // back to this welcome page.
           Application.Current.MainPage = new SOLRITRANavigationPage(loginPage);

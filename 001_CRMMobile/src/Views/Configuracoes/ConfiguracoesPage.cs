@@ -39,7 +39,7 @@ namespace CRMMobile.Views.Configuracoes
                     paramsManager.Save(p);
                     await SOLRITRAApplication.ShowMessageSucess(AppResource.CrmMsgEndAtualizado);
 
-                    var paginaDestino = new LoginPage();
+                    var paginaDestino = new CRMMobile.LoginPage();
                     // Replacing MainPage rather than pushing discards this page and its navigation
                     // stack, so login starts fresh with the new address.
                     Application.Current.MainPage = new SOLRITRANavigationPage(paginaDestino);
