@@ -1,5 +1,5 @@
 // The phone the app runs on (part of the Android stand-in's host): it starts the app's launcher activity, takes the
-// user's commands (type, tap, back, network, push, open-notification, scan) and shows the screen as text.
+// user's commands (type, tap, pull, back, network, push, open-notification, scan) and shows the screen as text.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -186,6 +186,16 @@ namespace AndroidHost
             return Settle();
         }
 
+        /// <summary>Pulls the list down (pull-to-refresh): the list refreshes as its user's finger asks.</summary>
+        public string Pull(string target)
+        {
+            Mark();
+            var list = Targets().LastOrDefault(t => t.Element is ListView && t.Keys.Any(k => string.Equals(k, target.Trim(), StringComparison.OrdinalIgnoreCase)))?.Element as ListView
+                ?? throw new InvalidOperationException($"no list called \"{target}\" is on the screen");
+            Run(() => ((IListViewController)list).SendRefreshing());
+            return Settle();
+        }
+
         /// <summary>The back key.</summary>
         public string Back()
         {
@@ -261,7 +271,7 @@ namespace AndroidHost
             return Settle();
         }
 
-        /// <summary>Runs one command line: type TARGET TEXT | tap TARGET | back | network off|on | push JSON |
+        /// <summary>Runs one command line: type TARGET TEXT | tap TARGET | pull LIST | back | network off|on | push JSON |
         /// open-notification N | scan PNGFILE | screen. TARGET may be quoted.</summary>
         public string Execute(string line)
         {
@@ -277,6 +287,7 @@ namespace AndroidHost
                     return Type(target, text);
                 }
                 case "tap": return Tap(Unquote(rest));
+                case "pull": return Pull(Unquote(rest));
                 case "back": return Back();
                 case "network":
                     if (rest == "on" || rest == "off") return Network(rest == "on");

@@ -29,6 +29,8 @@ namespace AndroidHost
     sealed class ScreenReader
     {
         static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        // The rows a list has shown: a ListView on screen raises ItemAppearing once as each row comes into view.
+        static readonly ConditionalWeakTable<Cell, object> appeared = new ConditionalWeakTable<Cell, object>();
 
         readonly StringBuilder text = new StringBuilder();
         readonly List<Target> targets = new List<Target>();
@@ -257,7 +259,8 @@ namespace AndroidHost
                 case Entry en:
                     Line(indent, $"entry: \"{(en.IsPassword ? new string('•', (en.Text ?? "").Length) : en.Text)}\"" +
                         (string.IsNullOrEmpty(en.Placeholder) ? "" : $" (placeholder: {en.Placeholder})") + (en.IsEnabled && !en.IsReadOnly ? "" : " (read-only)") + Hash(name));
-                    Add("entry", en, () => screen.Touch(en), en.IsEnabled && !en.IsReadOnly ? t => TypeInto(en, t) : (Action<string>)null,
+                    // A disabled entry takes no touch: it goes to the container's tap (as a lookup field's frame).
+                    Add("entry", en, en.IsEnabled ? () => screen.Touch(en) : TapOf(en.Parent), en.IsEnabled && !en.IsReadOnly ? t => TypeInto(en, t) : (Action<string>)null,
                         name, en.Placeholder, en.AutomationId, en.Text);
                     return;
                 case Editor ed:
@@ -352,6 +355,7 @@ namespace AndroidHost
         void ReadList(ListView lv, string indent, string name)
         {
             Line(indent, "list:" + Hash(name) + (lv.IsRefreshing ? " (refreshing)" : ""));
+            Add("list", lv, null, null, name, lv.AutomationId);
             if (lv.Header is View hv) ReadView(hv, indent + "  ");
             else if (lv.Header != null) Line(indent + "  ", lv.Header.ToString());
             var til = ((ITemplatedItemsView<Cell>)lv).TemplatedItems;
@@ -382,6 +386,15 @@ namespace AndroidHost
             }
             if (til.Count == 0) Line(indent + "  ", "(empty)");
             if (lv.Footer is View fv) ReadView(fv, indent + "  ");
+            // The rows shown now come into view; ItemAppearing is raised after the read, once per row (not while the
+            // list refreshes: its new rows are shown when the refresh ends).
+            var shownCells = new List<Cell>();
+            for (int i = 0; !lv.IsGroupingEnabled && !lv.IsRefreshing && i < Math.Min(til.Count, 200); i++) shownCells.Add(til[i]);
+            foreach (var cell in shownCells.Where(c => !appeared.TryGetValue(c, out _)))
+            {
+                appeared.Add(cell, null);
+                lv.SendCellAppearing(cell);
+            }
         }
 
         void ReadRow(ListView lv, Cell cell, string indent, Action tap)

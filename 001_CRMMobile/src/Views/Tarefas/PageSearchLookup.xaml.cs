@@ -69,12 +69,13 @@ namespace CRMMobile.Views.Tarefas
             var itemSelected = (AtendimentoSearchFieldModel)e.CurrentSelection?.FirstOrDefault();
 
             //Procura o item que esta na lista de campos obrigatorios
+            // ElementAtOrDefault gives null for a field that is not in the list (index -1).
             if (!SetFieldsValue(itemSelected, PageSearchViewModel.FieldsTicketViewModel.itensRequiredInStep
-                                                                                       [PageSearchViewModel.FieldsTicketViewModel.itensRequiredInStep.IndexOf(itemSelected.atendimentoParams)]))
+                                                                                       .ElementAtOrDefault(PageSearchViewModel.FieldsTicketViewModel.itensRequiredInStep.IndexOf(itemSelected.atendimentoParams))))
             {
                 //Senão Procura na lista de campos da proxima etapa
                 SetFieldsValue(itemSelected, PageSearchViewModel.FieldsTicketViewModel.itensInSetpAndNextStep
-                                                                                      [PageSearchViewModel.FieldsTicketViewModel.itensRequiredInStep.IndexOf(itemSelected.atendimentoParams)]);
+                                                                                      .ElementAtOrDefault(PageSearchViewModel.FieldsTicketViewModel.itensInSetpAndNextStep.IndexOf(itemSelected.atendimentoParams)));
             }
 
             //Se foi selecionado o item, habilita o salvamento
@@ -124,7 +125,7 @@ namespace CRMMobile.Views.Tarefas
                 //Procura o item na lista de campos obrigatorios
 
                 var paramsItemRequired = PageSearchViewModel.FieldsTicketViewModel.itensRequiredInStep
-                                                                        [PageSearchViewModel.FieldsTicketViewModel.itensRequiredInStep.IndexOf(PageSearchViewModel.paramItem)];
+                                                                        .ElementAtOrDefault(PageSearchViewModel.FieldsTicketViewModel.itensRequiredInStep.IndexOf(PageSearchViewModel.paramItem));
 
                 // Falls back to the required item so the clear still applies if the next step
                 // lookup is skipped.
@@ -134,7 +135,7 @@ namespace CRMMobile.Views.Tarefas
                 {
                     //Se encontrou, busca o item na lista de campos da proxima etapa
                     paramsItemNextSetp = PageSearchViewModel.FieldsTicketViewModel.itensInSetpAndNextStep
-                                                                                          [PageSearchViewModel.FieldsTicketViewModel.itensRequiredInStep.IndexOf(PageSearchViewModel.paramItem)];
+                                                                                          [PageSearchViewModel.FieldsTicketViewModel.itensInSetpAndNextStep.IndexOf(PageSearchViewModel.paramItem)];
                 }
 
                 if (paramsItemNextSetp != null)
