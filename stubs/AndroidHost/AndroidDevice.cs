@@ -186,6 +186,36 @@ namespace AndroidHost
             return Settle();
         }
 
+        /// <summary>The keyboard's action key (Done, Search...) on the field that has the focus: the keyboard closes and
+        /// the field raises Completed.</summary>
+        public string Enter()
+        {
+            Mark();
+            Run(() =>
+            {
+                var screen = (DeviceHost.CurrentActivity as Xamarin.Forms.Platform.Android.FormsAppCompatActivity)?.Screen;
+                if (!(screen?.Focused is Entry entry)) throw new InvalidOperationException("no text field has the focus");
+                screen.ClearFocus();
+                entry.SendCompleted();
+            });
+            return Settle();
+        }
+
+        /// <summary>The finger runs through a list (TARGET: its x:Name) to its end: each row comes into view and raises
+        /// ItemAppearing, as the list's renderer does for the rows it shows.</summary>
+        public string Scroll(string target)
+        {
+            Mark();
+            Run(() =>
+            {
+                var list = (DeviceHost.CurrentActivity as Xamarin.Forms.Platform.Android.FormsAppCompatActivity)?.Screen?.ShownPages
+                    .Select(p => p.FindByName<ListView>(target)).LastOrDefault(l => l != null && l.IsVisible)
+                    ?? throw new InvalidOperationException($"no list \"{target}\" is on the screen");
+                foreach (var cell in ((ITemplatedItemsView<Cell>)list).TemplatedItems.ToList()) list.SendCellAppearing(cell);
+            });
+            return Settle();
+        }
+
         /// <summary>The back key.</summary>
         public string Back()
         {
@@ -261,7 +291,7 @@ namespace AndroidHost
             return Settle();
         }
 
-        /// <summary>Runs one command line: type TARGET TEXT | tap TARGET | back | network off|on | push JSON |
+        /// <summary>Runs one command line: type TARGET TEXT | tap TARGET | enter | scroll LIST | back | network off|on | push JSON |
         /// open-notification N | scan PNGFILE | screen. TARGET may be quoted.</summary>
         public string Execute(string line)
         {
@@ -277,6 +307,8 @@ namespace AndroidHost
                     return Type(target, text);
                 }
                 case "tap": return Tap(Unquote(rest));
+                case "enter": return Enter();
+                case "scroll": return Scroll(Unquote(rest));
                 case "back": return Back();
                 case "network":
                     if (rest == "on" || rest == "off") return Network(rest == "on");

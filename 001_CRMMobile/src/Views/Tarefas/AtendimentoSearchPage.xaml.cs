@@ -135,6 +135,8 @@ namespace CRMMobile.Views.Tarefas
             // second case, results are only kept if there is search text to run again.
             MessagingCenter.Subscribe(this, "FilterParams", async (SearchFilterParams filterParams) =>
             {
+                // The filter page sends this as it closes, so the back key leaves this page again.
+                FilterRunning = false;
                 FilterParams = filterParams;
                 var filter = FilterParams.GetApiFilter;
 
