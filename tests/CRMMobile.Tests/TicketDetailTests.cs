@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CRMMobile.Enums;
@@ -52,23 +53,27 @@ namespace CRMMobile.Tests
         }
 
         [Fact]
-        public void FiltersByTypeStatusAndRequesterAndTheBackKeyLeavesAfterwards()
+        public void FiltersByDateTypeStatusAndRequesterAndTheBackKeyLeavesAfterwards()
         {
             using var server = new Server();
             using var phone = Phone.SignedIn(server);
             phone.Do("tap Pesquisa");
             Assert.Contains("page: AtendimentoSearchFilterPage", phone.Do("tap Filtros"));
+            // 1-1-1002 (Suporte de TI, in progress, requester Financeiro Matriz) was opened three days ago.
+            Assert.Contains("date:", phone.Do("tap calendar.png"));
+            var opened = DateTime.Now.AddDays(-3);
+            phone.Do("type date " + opened.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            Assert.Contains($"entry: \"{opened.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)}\"", phone.Do("tap OK"));
             phone.Do("type entryTipoAtendimento Suporte");
             phone.WaitFor("row: Suporte de TI");
             Assert.Contains("row: Suporte de TI | ✕", phone.Do("tap Suporte de TI"));
-            phone.Do("tap Concluído");
-            phone.Do("type entryRequesters Ana");
-            Assert.Contains("row: Ana | ✕", phone.Do("enter"));
+            phone.Do("tap Em andamento");
+            phone.Do("type entryRequesters Fin");
+            Assert.Contains("row: Fin | ✕", phone.Do("enter"));
             phone.Do("tap Aplicar filtros");
-            // Suporte de TI holds 1-1-1002 (in progress) and 1-1-1003 (closed), both of ana.
             var screen = phone.WaitFor("1 resultado encontrado");
             Assert.Contains("label: Filtros aplicados", screen);
-            Assert.StartsWith("1-1-1003 | Concluído", Assert.Single(Rows(screen)));
+            Assert.StartsWith("1-1-1002 | Em andamento", Assert.Single(Rows(screen)));
             Assert.Contains("page: AtendimentoBasePage", phone.Do("back"));
         }
 

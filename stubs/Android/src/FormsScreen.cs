@@ -273,6 +273,8 @@ namespace Android.StandIn
         void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs args)
         {
             var e = (VisualElement)sender;
+            // A hidden date picker takes no focus, but Focus() still opens its calendar (pages hide one behind an icon).
+            if (args.Focus && e is DatePicker hidden && e.IsEnabled && !e.IsVisible && !(GetRenderer(hidden) is DatePickerRenderer)) OpenDatePicker(hidden);
             if (args.Focus && (!e.IsEnabled || !e.IsVisible)) { args.Result = false; return; }
             if (args.Focus) Touch(e); else SetFocused(e, false);
             args.Result = true;
