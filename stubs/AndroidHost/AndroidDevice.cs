@@ -1,5 +1,5 @@
 // The phone the app runs on (part of the Android stand-in's host): it starts the app's launcher activity, takes the
-// user's commands (type, tap, back, network, push, open-notification, scan) and shows the screen as text.
+// user's commands (type, tap, back, network, notifications, push, open-notification, scan) and shows the screen as text.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -202,6 +202,14 @@ namespace AndroidHost
             return Settle();
         }
 
+        /// <summary>Turns the app's notifications off or on in the system settings (NotificationManagerCompat.AreNotificationsEnabled).</summary>
+        public string Notifications(bool on)
+        {
+            Mark();
+            DeviceHost.NotificationsEnabled = on;
+            return Settle();
+        }
+
         /// <summary>A Firebase message arrives: its data (a JSON object) goes to the app's FirebaseMessagingService.</summary>
         public string Push(string json)
         {
@@ -261,7 +269,7 @@ namespace AndroidHost
             return Settle();
         }
 
-        /// <summary>Runs one command line: type TARGET TEXT | tap TARGET | back | network off|on | push JSON |
+        /// <summary>Runs one command line: type TARGET TEXT | tap TARGET | back | network off|on | notifications off|on | push JSON |
         /// open-notification N | scan PNGFILE | screen. TARGET may be quoted.</summary>
         public string Execute(string line)
         {
@@ -281,6 +289,9 @@ namespace AndroidHost
                 case "network":
                     if (rest == "on" || rest == "off") return Network(rest == "on");
                     throw new ArgumentException("network on|off");
+                case "notifications":
+                    if (rest == "on" || rest == "off") return Notifications(rest == "on");
+                    throw new ArgumentException("notifications on|off");
                 case "push": return Push(rest);
                 case "open-notification": return OpenNotification(int.Parse(rest));
                 case "scan": return Scan(Unquote(rest));

@@ -416,6 +416,10 @@ namespace AndroidHost
                         sub.ReadView(vc.View, indent + "  ");
                         var labels = sub.targets.Where(t => t.Kind == "label").Select(t => ((Label)t.Element))
                             .Select(l => l.FormattedText?.ToString() ?? l.Text).Where(s => !string.IsNullOrEmpty(s)).ToList();
+                        // A tappable image in the row is also reached as "ROW IMAGE": the row's first label, a space, the image.
+                        if (labels.Count > 0)
+                            foreach (var t in sub.targets.Where(t => t.Kind == "image" && t.Tappable))
+                                t.Keys = t.Keys.Concat(t.Keys.Select(k => labels[0] + " " + k)).ToList();
                         bool simple = sub.targets.All(t => t.Kind == "label" || t.Kind == "image" || t.Kind == "view" || t.Kind == "tappable");
                         if (simple)
                             Line(indent, "row: " + string.Join(" | ", labels.Select(Flat)));
