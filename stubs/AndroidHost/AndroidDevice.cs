@@ -1,5 +1,5 @@
 // The phone the app runs on (part of the Android stand-in's host): it starts the app's launcher activity, takes the
-// user's commands (type, tap, enter, scroll, pull, back, network, notifications, push, open-notification, scan) and shows the screen as text.
+// user's commands (type, tap, enter, pull, back, network, notifications, push, open-notification, scan) and shows the screen as text.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -214,21 +214,6 @@ namespace AndroidHost
             return Settle();
         }
 
-        /// <summary>The finger runs through a list (TARGET: its x:Name) to its end: each row comes into view and raises
-        /// ItemAppearing, as the list's renderer does for the rows it shows.</summary>
-        public string Scroll(string target)
-        {
-            Mark();
-            Run(() =>
-            {
-                var list = (DeviceHost.CurrentActivity as Xamarin.Forms.Platform.Android.FormsAppCompatActivity)?.Screen?.ShownPages
-                    .Select(p => p.FindByName<ListView>(target)).LastOrDefault(l => l != null && l.IsVisible)
-                    ?? throw new InvalidOperationException($"no list \"{target}\" is on the screen");
-                foreach (var cell in ((ITemplatedItemsView<Cell>)list).TemplatedItems.ToList()) list.SendCellAppearing(cell);
-            });
-            return Settle();
-        }
-
         /// <summary>The back key.</summary>
         public string Back()
         {
@@ -312,7 +297,7 @@ namespace AndroidHost
             return Settle();
         }
 
-        /// <summary>Runs one command line: type TARGET TEXT | tap TARGET | enter | scroll LIST | pull LIST | back | network off|on | notifications off|on | push JSON |
+        /// <summary>Runs one command line: type TARGET TEXT | tap TARGET | enter | pull LIST | back | network off|on | notifications off|on | push JSON |
         /// open-notification N | scan PNGFILE | screen. TARGET may be quoted.</summary>
         public string Execute(string line)
         {
@@ -330,7 +315,6 @@ namespace AndroidHost
                 case "tap": return Tap(Unquote(rest));
                 case "pull": return Pull(Unquote(rest));
                 case "enter": return Enter();
-                case "scroll": return Scroll(Unquote(rest));
                 case "back": return Back();
                 case "network":
                     if (rest == "on" || rest == "off") return Network(rest == "on");

@@ -17,7 +17,7 @@ namespace AndroidHost
             using (var device = new AndroidDevice())
             {
                 Console.Error.WriteLine("device folder: " + device.DeviceDir);
-                screen.WriteLine("commands: type TARGET TEXT | tap TARGET | enter | scroll LIST | pull LIST | back | network off|on | notifications off|on | push JSON | open-notification N | scan PNGFILE | launch | screen | quit");
+                screen.WriteLine("commands: type TARGET TEXT | tap TARGET | enter | pull LIST | back | network off|on | notifications off|on | push JSON | open-notification N | scan PNGFILE | launch | screen | quit");
                 // Each screen ends with a line "----", so a program typing the commands knows where it ends.
                 screen.Write(device.Start());
                 screen.WriteLine("----");

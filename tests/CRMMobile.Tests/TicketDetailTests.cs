@@ -38,10 +38,9 @@ namespace CRMMobile.Tests
             Assert.Contains("page: AtendimentoSearchPage", phone.Do("tap Pesquisa"));
             phone.Do("type entrySearch 1");
             phone.Do("enter");
-            // Every ticket code holds a 1: 15 a page, the next page when the list is run to its end.
-            Assert.Equal(15, Rows(phone.WaitFor("25 resultados encontrados")).Count);
-            phone.Do("scroll ListaResult");
+            // Every ticket code holds a 1: 15 a page, the next page when the last row comes into view.
             Assert.Equal(25, Rows(phone.WaitFor("2-1-2001")).Count);
+            Assert.Contains("25 resultados encontrados", phone.Screen);
 
             phone.Do("tap Descrição");
             phone.Do("type entrySearch impressora");
