@@ -141,6 +141,7 @@ namespace AndroidHost
             var deadline = DateTime.UtcNow + (timeout ?? SettleTimeout);
             string last = null;
             var since = DateTime.UtcNow;
+            var timers = Timer.ActiveCount;
             while (DateTime.UtcNow < deadline)
             {
                 if (!DeviceHost.MainLooper.IsIdle(20) || Volatile.Read(ref httpInFlight) > 0)
@@ -150,8 +151,12 @@ namespace AndroidHost
                     continue;
                 }
                 var s = Screen();
-                var window = Timer.ActiveCount > timerMark ? StableForWithTimers : StableFor;
-                if (s != last) { last = s; since = DateTime.UtcNow; }
+                var count = Timer.ActiveCount;
+                var fired = count < timers; // a timer that has just fired counts as work that has started
+                timers = count;
+                // so does a post to the UI thread that is due within the longer window (Device.StartTimer)
+                var window = timers > timerMark || !DeviceHost.MainLooper.IsIdle((long)StableForWithTimers.TotalMilliseconds) ? StableForWithTimers : StableFor;
+                if (s != last || fired) { last = s; since = DateTime.UtcNow; }
                 else if (DateTime.UtcNow - since >= window) return s;
                 Thread.Sleep(50);
             }
