@@ -41,7 +41,7 @@ namespace CRMMobile
             // access, counts as lost.
             if (e.NetworkAccess != NetworkAccess.Internet)
             {
-                SOLRITRAApplication.GetCurrentPage().Navigation.PushAsync(new Views.Avisos.ConnectionFailurePage());
+                _ = OpenPageSingleAsync(new Views.Avisos.ConnectionFailurePage(), SOLRITRAApplication.GetCurrentPage().Navigation);
             }
             else
             {
@@ -49,7 +49,7 @@ namespace CRMMobile
                 // login flow runs again instead.
                 if (Xamarin.Forms.Application.Current?.MainPage is Views.Avisos.ConnectionFailurePage)
                     OnLogin();
-                else
+                else if (SOLRITRAApplication.GetCurrentPage().Navigation.NavigationStack.LastOrDefault() is Views.Avisos.ConnectionFailurePage)
                     SOLRITRAApplication.GetCurrentPage().Navigation.PopAsync();
             }
         }

@@ -104,6 +104,13 @@ namespace CRMMobile.Tests
                 Assert.Contains("page: ConnectionFailurePage", phone.Do("network off"));
                 Assert.Contains("page: AtendimentoBasePage", phone.Do("network on"));
 
+                // The back key closes the failure page; the network coming back then leaves the page shown.
+                phone.Do("tap ≡");
+                phone.Do("tap Configurações");
+                phone.Do("network off");
+                phone.Do("back");
+                Assert.Contains("page: ConfiguracoesPage", phone.Do("network on"));
+
                 // The stored password signs in at the start, without the login page.
                 phone.Dispose();
                 phone = new Phone(phone.DeviceDir);
