@@ -108,9 +108,10 @@ namespace CRMMobile
             }
             else
             {
-                // Removing an entry moves the later pages down one place while i still advances,
-                // so the page right after a removed one is skipped.
-                for (int i = 0; i < Navigation.NavigationStack.Count; i++)
+                // Walking from the end means removing an entry never shifts a page not yet visited,
+                // so no page is skipped. The last entry is this page, the one shown, which stays
+                // under the login page.
+                for (int i = Navigation.NavigationStack.Count - 2; i >= 0; i--)
                 {
                     if ((!(Navigation.NavigationStack[i] is LoginPage)))
                         Navigation.RemovePage(Navigation.NavigationStack.ElementAt(i));
