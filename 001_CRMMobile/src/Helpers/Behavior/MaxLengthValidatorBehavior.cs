@@ -20,6 +20,10 @@ namespace CRMMobile.Helpers.Behavior
 
         private void Bindable_TextChanged(object sender, TextChangedEventArgs e)
         {
+            if (e.NewTextValue == null)
+            {
+                return;
+            }
             // MaxLength must be set. At the default of 0, every change empties the entry.
             if (e.NewTextValue.Length >= MaxLength)
             {
