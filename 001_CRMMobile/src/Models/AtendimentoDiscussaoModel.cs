@@ -74,8 +74,8 @@ namespace CRMMobile.Models
         {
             get
             {
-                // Throws when DiscussionDescription is null.
-                var results = DiscussionDescription.Trim();
+                // Empty when DiscussionDescription is null.
+                var results = (DiscussionDescription ?? string.Empty).Trim();
                 return results;
             }
         }
