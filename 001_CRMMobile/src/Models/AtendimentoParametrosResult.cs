@@ -98,7 +98,7 @@ namespace CRMMobile.Models
             {
                 var itemGroup = param.ToList().FirstOrDefault();
                 var resource = $"API/construction-projects/v1/Tickets/{itemGroup.CompanyId}|{itemGroup.LocationId}|{itemGroup.TickedId}/fieldsticket/multiples-fields";
-                item.itens = lstParamMod.ToArray();
+                item.itens = param.ToArray();
                 ParamsApi.Content = JsonConvert.SerializeObject(item);
                 ParamsApi.Resource = resource;
                 ApiServiceReturn sReturnCon = await ApiService.CRMApiServiceAccess(ParamsApi);
