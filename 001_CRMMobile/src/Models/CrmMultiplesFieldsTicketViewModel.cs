@@ -18,6 +18,7 @@ namespace CRMMobile.Models
         {
             get
             {
+                var previous = _hasAdditionalInformation;
                 // Without a next step the check runs over the visible items; with one it runs over
                 // itensStep, which also keeps fields required only at that next step.
                 if (string.IsNullOrEmpty(NextStep))
@@ -29,10 +30,13 @@ namespace CRMMobile.Models
                 {
                     _hasAdditionalInformation = GetHasItensNullValueNextStep(TicketId);
                 }
-                // The getter raises change notifications itself, so any binding that reads it also
-                // refreshes HasAdditionalInformationInStep.
-                NotifyPropertyChanged(nameof(HasAdditionalInformation));
-                NotifyPropertyChanged(nameof(HasAdditionalInformationInStep));
+                // The getter raises change notifications itself when the value changes, so any
+                // binding that reads it also refreshes HasAdditionalInformationInStep.
+                if (previous != _hasAdditionalInformation)
+                {
+                    NotifyPropertyChanged(nameof(HasAdditionalInformation));
+                    NotifyPropertyChanged(nameof(HasAdditionalInformationInStep));
+                }
 
                 return _hasAdditionalInformation;
             }
@@ -71,7 +75,7 @@ namespace CRMMobile.Models
                 // itensStep is rebuilt only when a next step is set and the required list already
                 // exists; otherwise it keeps its previous value, possibly null.
                 _NextStep = value;
-                if (!string.IsNullOrEmpty(value) && itensRequiredInStep != null)
+                if (!string.IsNullOrEmpty(value) && itensInSetpAndNextStep != null && itensRequiredInStep != null)
                 {
                     itensStep = new ObservableCollectionFast<AtendimentoParametrosViewModel>(
                         (itensInSetpAndNextStep.Where(i => i.TicketId == TicketId && (i.RequiredInStep ||
