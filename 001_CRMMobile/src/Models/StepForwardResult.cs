@@ -14,14 +14,14 @@ namespace CRMMobile.Models
 
         /// <summary>
         /// Strips the aggregate-exception wrapper: "One or more errors occurred. (ERRO: x)" becomes
-        /// "x". Throws when ResultMessage is null.
+        /// "x". Returns null when ResultMessage is null.
         /// </summary>
         private string FormatMessage()
         {
             var strError = "One or more errors occurred. (";
             var returnMessage = this.ResultMessage;
 
-            if (returnMessage.Contains(strError))
+            if (returnMessage != null && returnMessage.Contains(strError))
             {
                 returnMessage = returnMessage.Replace(strError, string.Empty);
                 // Drops the last character, taken to be the closing bracket of the wrapper.
