@@ -42,7 +42,7 @@ namespace CRMMobile.Services
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(authByteArray));
 
                 
-                var content = new StringContent("{ \"userName\": \"{" + usuario.Usuario + "}\" }", Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonConvert.SerializeObject(new { userName = usuario.Usuario }), Encoding.UTF8, "application/json");
                 HttpResponseMessage response = httpClient.PostAsync(new Uri(uri + "loginCRM"), content).Result;
 
                 if (!response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.NotFound)
