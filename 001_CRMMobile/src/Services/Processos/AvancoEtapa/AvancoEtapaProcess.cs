@@ -59,7 +59,6 @@ namespace CRMMobile.Services.Processos.AvancoEtapa
                         res.mensagemSucesso = AppResource.CrmProcessoFinalizado;
                     else
                         res.mensagemSucesso = "CONNECTION_FAILURE";
-                    res.mensagemSucesso = AppResource.CrmProcessoFinalizado;
                     break;
             }
 
