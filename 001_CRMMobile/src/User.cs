@@ -28,7 +28,7 @@ namespace CRMMobile
 
 		public override string ToString ()
 		{
-            return string.Format("{0} Usuario:{1} Senha:{2} Nome:{3}", base.ToString(), Usuario, Senha, Nome);
+            return string.Format("{0} Usuario:{1} Nome:{2}", base.ToString(), Usuario, Nome);
 		}
 
         /// <summary>
