@@ -162,10 +162,10 @@ namespace CRMMobile.ViewModels
             try
             {
                 crmMobileClient = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
-                // .Result blocks until the call ends, and failures then arrive wrapped in
-                // AggregateException, which is why that catch comes first.
+                // The call is awaited, so the UI stays responsive and failures arrive as the
+                // thrown exception itself rather than wrapped in AggregateException.
                 var customerCreditScoreResult =
-                    crmMobileClient.CreditValidation(
+                    await crmMobileClient.CreditValidation(
                         new CustomerSearchInput()
                         {
                             DocumentNumber = documentNumber,
@@ -173,7 +173,7 @@ namespace CRMMobile.ViewModels
                             UserID = Convert.ToInt32(token.UserId),
                             UserName = token.UserName,
                         },
-                        "Bearer " + token.AccessToken).Result;
+                        "Bearer " + token.AccessToken);
 
                 if (customerCreditScoreResult.Success)
                 {
@@ -205,8 +205,9 @@ namespace CRMMobile.ViewModels
             }
             catch (AggregateException ex)
             {
-                // Only a BadRequest ApiException as the first inner exception is reported; its
-                // body is read as CRMCreditValidationResponse for the server's message.
+                // A BadRequest ApiException as the first inner exception has its body read as
+                // CRMCreditValidationResponse for the server's message; other failures show a
+                // generic error.
                 var exApi = ex.InnerExceptions[0] as ApiException;
                 if (exApi != null &&
                     exApi.StatusCode == HttpStatusCode.BadRequest)
@@ -218,15 +219,31 @@ namespace CRMMobile.ViewModels
                     await Application.Current.MainPage.DisplayAlert("Información", errorObj.Message, "Aceptar");
                     return;
                 }
+                Sucess = false;
+                await PopupNavigation.Instance.PopAllAsync(true);
+                await Application.Current.MainPage.DisplayAlert("Error", ex.InnerExceptions[0].Message, "Aceptar");
+                return;
             }
             catch (ApiException ex)
             {
-                // This path handles an ApiException thrown unwrapped; the exception's own message
-                // is shown.
+                // This path handles an ApiException thrown unwrapped; a BadRequest shows the
+                // server's message, any other status shows the exception's own message.
                 Sucess = false;
                 await PopupNavigation.Instance.PopAllAsync(true);
-                var errorObj = await ex.GetContentAsAsync<CRMCreditValidationResponse>();
+                if (ex.StatusCode == HttpStatusCode.BadRequest)
+                {
+                    var errorObj = await ex.GetContentAsAsync<CRMCreditValidationResponse>();
+                    await Application.Current.MainPage.DisplayAlert("Información", errorObj.Message, "Aceptar");
+                    return;
+                }
                 await Application.Current.MainPage.DisplayAlert("Error Api ", ex.Message, "Aceptar");
+                return;
+            }
+            catch (Exception ex)
+            {
+                Sucess = false;
+                await PopupNavigation.Instance.PopAllAsync(true);
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Aceptar");
                 return;
             }
         }
