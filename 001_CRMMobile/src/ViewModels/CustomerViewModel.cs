@@ -206,9 +206,9 @@ namespace CRMMobile.ViewModels
             try
             {
                 crmMobileClient = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
-                // .Result wraps failures in AggregateException, which is handled below.
+                // Failures surface as ApiException or other exceptions, which are handled below.
                 var customerCreditScoreResult =
-                    crmMobileClient.CustomerSearch(
+                    await crmMobileClient.CustomerSearch(
                         new CustomerSearchInput()
                         {
                             DocumentNumber = documentNumber,
@@ -216,7 +216,7 @@ namespace CRMMobile.ViewModels
                             UserID = Convert.ToInt32(token.UserId),
                             UserName = token.UserName,
                         },
-                        "Bearer " + token.AccessToken).Result;
+                        "Bearer " + token.AccessToken);
 
                 if (customerCreditScoreResult.Success)
                 {
@@ -258,14 +258,25 @@ namespace CRMMobile.ViewModels
                     await Application.Current.MainPage.DisplayAlert("Información", errorObj.Message, "Aceptar");
                     return;
                 }
+                await PopupNavigation.Instance.PopAllAsync(true);
+                await Application.Current.MainPage.DisplayAlert("Error", ex.InnerExceptions[0].Message, "Aceptar");
             }
             catch (ApiException ex)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);
-                // The body is read as ResponseToken, but only ex.Message is displayed.
-                var errorObj = await ex.GetContentAsAsync<ResponseToken>();
+                if (ex.StatusCode == HttpStatusCode.BadRequest)
+                {
+                    var badRequestObj = await ex.GetContentAsAsync<CRMCustomerSearchResponse>();
+                    await Application.Current.MainPage.DisplayAlert("Información", badRequestObj.Message, "Aceptar");
+                    return;
+                }
                 await Application.Current.MainPage.DisplayAlert("Error Api ", ex.Message, "Aceptar");
                 return;
+            }
+            catch (Exception ex)
+            {
+                await PopupNavigation.Instance.PopAllAsync(true);
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Aceptar");
             }
         }
 
