@@ -135,6 +135,10 @@ namespace CRMMobile.ViewModels
                     await Application.Current.MainPage.DisplayAlert("Error Api ", ex.Message, "Aceptar");
                 }
             }
+            catch (Exception Exception)
+            {
+                await Application.Current.MainPage.DisplayAlert("Error Api ", Exception.Message, "Aceptar");
+            }
         }
 
         public ICommand AddDocumentCommad => new RelayCommand(AddDocument);
@@ -210,7 +214,6 @@ namespace CRMMobile.ViewModels
                 }
                 else
                 {
-                    var errorObj = await ex.GetContentAsAsync<LoadFileRecordResponse>();
                     await Application.Current.MainPage.DisplayAlert("Error Api ", ex.Message, "Aceptar");
                 }
             }
