@@ -368,6 +368,8 @@ namespace CRMMobile.ViewModels
             }
             catch (Exception)
             {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    await PopupNavigation.Instance.PopAllAsync(true);
                 await Application.Current.MainPage.DisplayAlert("Información", "Por favor intentar nuevamente", "Aceptar");
             }
         }
@@ -388,6 +390,7 @@ namespace CRMMobile.ViewModels
                 new PhoneType(){ PhoneTypeId = 2, Description = "Casa", EnumName = "Home"},
                 new PhoneType(){ PhoneTypeId = 3, Description = "Celular", EnumName = "Mobile"}
             };
+            PhoneTypeSelect = PhoneTypes[0];
         }
 
         private void LoadAddressTypes()
@@ -476,11 +479,12 @@ namespace CRMMobile.ViewModels
             catch (ApiException apiException)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);
-                var content = await apiException.GetContentAsAsync<CRMMunicipalityResponse>();
                 await Application.Current.MainPage.DisplayAlert("Error Api " , apiException.Message, "Aceptar");
             }
             catch (Exception)
             {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    await PopupNavigation.Instance.PopAllAsync(true);
                 await Application.Current.MainPage.DisplayAlert("Información", "No se pudo cargar los municipios, favor intentarlo nueavamente.", "Aceptar");
             }
         }
@@ -534,11 +538,12 @@ namespace CRMMobile.ViewModels
             catch (ApiException apiException)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);
-                var content = await apiException.GetContentAsAsync<CRMMunicipalityResponse>();
                 await Application.Current.MainPage.DisplayAlert("Error Api " , apiException.Message, "Aceptar");
             }
             catch (Exception)
             {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    await PopupNavigation.Instance.PopAllAsync(true);
                 await Application.Current.MainPage.DisplayAlert("Información", "No se pudo cargar las ciudades, favor intentarlo nueavamente.", "Aceptar");
             }
         }
@@ -590,11 +595,12 @@ namespace CRMMobile.ViewModels
             catch (ApiException apiException)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);
-                var content = await apiException.GetContentAsAsync<CRMSectorResponse>();
                 await Application.Current.MainPage.DisplayAlert("Error Api " , apiException.Message, "Aceptar");
             }
             catch (Exception)
             {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                    await PopupNavigation.Instance.PopAllAsync(true);
                 await Application.Current.MainPage.DisplayAlert("Información", "No se pudo cargar el sector, favor intentarlo nueavamente.", "Aceptar");
             }
         }
@@ -767,6 +773,12 @@ namespace CRMMobile.ViewModels
             }
             catch (ApiException apiException)
             {
+                if (apiException.StatusCode == HttpStatusCode.InternalServerError)
+                {
+                    await Application.Current.MainPage.DisplayAlert("Error Api el telefono", apiException.Message, "Aceptar");
+                    return false;
+                }
+
                 var refitApi = await apiException.GetContentAsAsync<CRMAddPhoneNumberResponse>();
                 await Application.Current.MainPage.DisplayAlert("Error Api el telefono", refitApi.Message, "Aceptar");
 
@@ -880,17 +892,16 @@ namespace CRMMobile.ViewModels
             try
             {
                 CRMMobileApi.ICRMMobileApi apiResponse = RestService.For<CRMMobileApi.ICRMMobileApi>(ConfigurationApp.UrlBase);
-                // Read through Result instead of awaited, so a failed request arrives wrapped in
-                // an AggregateException. That is why the AggregateException handler below is the
-                // one that reads a 400 body.
-                CRMCreditValidationResponse customerCreditScoreResult = apiResponse.CreditValidation(new CustomerSearchInput()
+                // Awaited, so a failed request arrives as an ApiException and is handled by the
+                // ApiException handler below.
+                CRMCreditValidationResponse customerCreditScoreResult = await apiResponse.CreditValidation(new CustomerSearchInput()
                 {
                     DocumentNumber = documenNumberWithoutDashes,
                     DocumentType = documentType,
                     UserID = Convert.ToInt32(instance.Token.UserId),
                     UserName = instance.Token.UserName
                 },
-                "Bearer " + instance.Token.AccessToken).Result;
+                "Bearer " + instance.Token.AccessToken);
 
                 if (customerCreditScoreResult.Success)
                 {
@@ -918,12 +929,22 @@ namespace CRMMobile.ViewModels
                     var refitApi = await apiEx.GetContentAsAsync<CRMCreditValidationResponse>();
                     await Application.Current.MainPage.DisplayAlert("Información", refitApi.Message, "Aceptar");
                 }
+                else
+                {
+                    await PopupNavigation.Instance.PopAllAsync(true);
+                    await Application.Current.MainPage.DisplayAlert("Error Api RefecrefreshCustomerinfo", aggre.Message, "Aceptar");
+                }
             }
             catch (ApiException apiException)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);
 
-                var content = await apiException.GetContentAsAsync<CRMCreditValidationResponse>();
+                if (apiException.StatusCode == HttpStatusCode.BadRequest)
+                {
+                    var refitApi = await apiException.GetContentAsAsync<CRMCreditValidationResponse>();
+                    await Application.Current.MainPage.DisplayAlert("Información", refitApi.Message, "Aceptar");
+                    return;
+                }
 
                 await Application.Current.MainPage.DisplayAlert("Error Api RefecrefreshCustomerinfo", apiException.Message, "Aceptar");
             }
