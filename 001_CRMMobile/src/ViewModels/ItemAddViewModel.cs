@@ -382,10 +382,10 @@ namespace CRMMobile.ViewModels
                 var tmpSelect = TemporaryQSIList.Select(value => addSalesItemTemplateInput.GetSalesItemSigaHeaderGroup(value.QuoteSalesItem.SalesItemId,value.Order));
 
                 // The missing-group check runs only when every pick maps to a known group and
-                // fewer items were picked than there are groups. The count is of picked items, not
-                // distinct groups, so two picks from one group count as two.
+                // fewer groups were picked than there are groups. The count is of distinct
+                // groups, so two picks from one group count as one.
                 if (tmpSelect.All(c => addSalesItemTemplateInput.CompareSalesItemSigaExists(c))
-                    && tmpSelect.Count() < addSalesItemTemplateInput.GroupedSIGADic.Count())
+                    && tmpSelect.Select(c => c.Group).Distinct().Count() < addSalesItemTemplateInput.GroupedSIGADic.Count())
                 {
                     // Lists the GroupName of each Required header in groups that no pick belongs
                     // to, joined with " o ". For example, missing required groups "A" and "B" give
@@ -942,6 +942,7 @@ namespace CRMMobile.ViewModels
                 {
                     await PopupNavigation.Instance.PopAllAsync(true);
                     await Application.Current.MainPage.DisplayAlert("Información", shopingCartResult.Message, "Aceptar");
+                    instance.SalesItemTemplate.QSIList = new List<QuoteSalesItem>();
                     return false;
                 }
             }
@@ -965,6 +966,7 @@ namespace CRMMobile.ViewModels
                 {
                     await PopupNavigation.Instance.PopAllAsync(true);
                     await Application.Current.MainPage.DisplayAlert("Error Api AddShoppingCart", $"{aggre.Message}", "Aceptar");
+                    instance.SalesItemTemplate.QSIList = new List<QuoteSalesItem>();
                     return false;
                 }
             }
@@ -974,6 +976,7 @@ namespace CRMMobile.ViewModels
                 if (exApi.StatusCode == System.Net.HttpStatusCode.InternalServerError)
                 {
                     await Application.Current.MainPage.DisplayAlert("Error Api AddShoppingCart", $"{exApi.Message}", "Aceptar");
+                    instance.SalesItemTemplate.QSIList = new List<QuoteSalesItem>();
                     return false;
                 }
                 else
@@ -991,6 +994,16 @@ namespace CRMMobile.ViewModels
 
                     return false;
                 }
+            }
+            catch (Exception ex)
+            {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                {
+                    await PopupNavigation.Instance.PopAllAsync(true);
+                }
+                instance.SalesItemTemplate.QSIList = new List<QuoteSalesItem>();
+                await Application.Current.MainPage.DisplayAlert("Error Api AddShoppingCart", $"{ex.Message}", "Aceptar");
+                return false;
             }
         }
         #endregion
