@@ -201,6 +201,11 @@ namespace CRMMobile.ViewModels
             }
             else
             {
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                {
+                    await PopupNavigation.Instance.PopAllAsync(true);
+                }
+                maininstance.Token = null;
                 await Application.Current.MainPage.DisplayAlert("Error Token", decoderResponse.Message, "Aceptar");
                 return;
             }
