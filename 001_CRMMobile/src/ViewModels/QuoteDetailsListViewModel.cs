@@ -80,10 +80,10 @@ namespace CRMMobile.ViewModels
             try
             {
                 var refitData = Refit.RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
-                CRMQuoteDetailsResponse QuoteDetailsResult = refitData.QuoteDetailsList(new QuoteConfirmInput
+                CRMQuoteDetailsResponse QuoteDetailsResult = await refitData.QuoteDetailsList(new QuoteConfirmInput
                 {
                     PersonId = personId
-                }, "Bearer " + token.AccessToken).Result;
+                }, "Bearer " + token.AccessToken);
 
                 if (QuoteDetailsResult.Success)
                 {
@@ -123,7 +123,12 @@ namespace CRMMobile.ViewModels
             catch (Refit.ApiException exApi)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);
-                var refitApi = await exApi.GetContentAsAsync<CRMQuoteDetailsResponse>();
+                if (exApi.StatusCode == System.Net.HttpStatusCode.BadRequest)
+                {
+                    var refitApi = await exApi.GetContentAsAsync<CRMQuoteDetailsResponse>();
+                    await Application.Current.MainPage.DisplayAlert("Información", refitApi.Message, "Aceptar");
+                    return;
+                }
                 await Application.Current.MainPage.DisplayAlert("Error Api ", exApi.Message, "Aceptar");
                 return;
             }
