@@ -474,8 +474,15 @@ namespace CRMMobile.ViewModels
                 }
                 else
                 {
-                    var salesItemResult = await exApi.GetContentAsAsync<CRMSalesItemsResponse>();
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error Api SalesItemList", salesItemResult.Message, "Aceptar");
+                    CRMSalesItemsResponse salesItemResult = null;
+                    try
+                    {
+                        salesItemResult = await exApi.GetContentAsAsync<CRMSalesItemsResponse>();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Error Api SalesItemList", salesItemResult?.Message ?? exApi.Message, "Aceptar");
                 }
             }
             catch (Exception ex)
