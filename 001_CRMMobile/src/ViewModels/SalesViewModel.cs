@@ -37,6 +37,7 @@ namespace CRMMobile.ViewModels
                                             new DocumentType { DocumentTypeId = 2, Description  = "Pasaporte"},
                                             new DocumentType { DocumentTypeId = 3, Description  = "RNC"}
                                         };
+            this.DocumentTypeSelect = this.DocumentTypes[this.documentTypeIndex];
         }
 
         public ObservableCollection<DocumentType> DocumentTypes
@@ -124,9 +125,8 @@ namespace CRMMobile.ViewModels
                     UserName = instance.Token.UserName
                 };
 
-                // .Result blocks until the call finishes and wraps failures in AggregateException,
-                // which the first catch unwraps.
-                CRMCreditValidationResponse customerCreditScoreResult = apiService.CreditValidation(request, "Bearer " + instance.Token.AccessToken).Result;
+                // Awaited, so failures arrive as the ApiException itself.
+                CRMCreditValidationResponse customerCreditScoreResult = await apiService.CreditValidation(request, "Bearer " + instance.Token.AccessToken);
 
                 if (customerCreditScoreResult.Success)
                 {
@@ -160,11 +160,23 @@ namespace CRMMobile.ViewModels
                     var customerCreditScoreResult = await exApi.GetContentAsAsync<CRMCreditValidationResponse>();
                     await Application.Current.MainPage.DisplayAlert("Información", customerCreditScoreResult.Message, "Aceptar");
                 }
+                else
+                {
+                    await PopupNavigation.Instance.PopAllAsync();
+                    await Application.Current.MainPage.DisplayAlert("Información SearchCustomer ", ex.InnerExceptions[0].Message, "Aceptar");
+                }
             }
             catch (Refit.ApiException exApi)
             {
                 await PopupNavigation.Instance.PopAllAsync();
-                var customerCreditScoreResult = await exApi.GetContentAsAsync<CRMCreditValidationResponse>();
+                // A BadRequest body is read as CRMCreditValidationResponse to show the server
+                // message.
+                if (exApi.StatusCode == System.Net.HttpStatusCode.BadRequest)
+                {
+                    var customerCreditScoreResult = await exApi.GetContentAsAsync<CRMCreditValidationResponse>();
+                    await Application.Current.MainPage.DisplayAlert("Información", customerCreditScoreResult.Message, "Aceptar");
+                    return;
+                }
                 await Application.Current.MainPage.DisplayAlert("Información SearchCustomer ", exApi.Message, "Aceptar");
             }
             catch (System.Exception ex)
