@@ -235,8 +235,15 @@ namespace CRMMobile.ViewModels
             {
                 // The body of any other API error is read as a CRMBaseResponse just for its
                 // Message.
-                var dataError = JsonConvert.DeserializeObject<CRMBaseResponse>(exApi.Content);
-                await Application.Current.MainPage.DisplayAlert("Error Api ", dataError.Message, "Aceptar");
+                CRMBaseResponse dataError = null;
+                try
+                {
+                    dataError = JsonConvert.DeserializeObject<CRMBaseResponse>(exApi.Content ?? string.Empty);
+                }
+                catch (JsonException)
+                {
+                }
+                await Application.Current.MainPage.DisplayAlert("Error Api ", dataError?.Message ?? exApi.Message, "Aceptar");
             }
             catch (Exception ex)
             {
