@@ -200,8 +200,9 @@ namespace CRMMobile.ViewModels
                 }
                 else
                 {
-                    var dataError = JsonConvert.DeserializeObject<CRMGetCartViewQuoteResponse>(exApi.Content);
-                    await Application.Current.MainPage.DisplayAlert("Error Api ", dataError.Message, "Aceptar");
+                    CRMGetCartViewQuoteResponse dataError = null;
+                    try { dataError = JsonConvert.DeserializeObject<CRMGetCartViewQuoteResponse>(exApi.Content); } catch (Exception) { }
+                    await Application.Current.MainPage.DisplayAlert("Error Api ", dataError?.Message ?? exApi.Message, "Aceptar");
                 }
             }
             catch (Exception ex)
@@ -259,8 +260,9 @@ namespace CRMMobile.ViewModels
             catch (ApiException exApi)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);
-                var dataError = await exApi.GetContentAsAsync<CRMQuoteDeleteQSIParentResponse>();
-                await Application.Current.MainPage.DisplayAlert("Error Api ", exApi.Message, "Aceptar");
+                CRMQuoteDeleteQSIParentResponse dataError = null;
+                try { dataError = await exApi.GetContentAsAsync<CRMQuoteDeleteQSIParentResponse>(); } catch (Exception) { }
+                await Application.Current.MainPage.DisplayAlert("Error Api ", dataError?.Message ?? exApi.Message, "Aceptar");
             }
             catch (Exception ex)
             {
