@@ -130,11 +130,18 @@ namespace CRMMobile.ViewModels
                     return;
                 }
 
-                // The alert text comes from the JSON body's Message, not from the exception text.
-                CRMBaseResponse userErrorData = JsonConvert.DeserializeObject<CRMBaseResponse>(apiException.Content);
+                // The alert text comes from the JSON body's Message, or from the exception text when the body has none.
+                CRMBaseResponse userErrorData = null;
+                try
+                {
+                    userErrorData = JsonConvert.DeserializeObject<CRMBaseResponse>(apiException.Content ?? string.Empty);
+                }
+                catch (JsonException)
+                {
+                }
 
                 await Application.Current.MainPage.DisplayAlert("Error Api ",
-                                                                userErrorData.Message,
+                                                                userErrorData?.Message ?? apiException.Message,
                                                                 "Aceptar");
 
             }
@@ -221,7 +228,10 @@ namespace CRMMobile.ViewModels
                         else
                         {
                             // A warning keeps the cart open and only dismisses popups.
-                            await PopupNavigation.Instance.PopAllAsync();
+                            if (PopupNavigation.Instance.PopupStack.Count() > 0)
+                            {
+                                await PopupNavigation.Instance.PopAllAsync();
+                            }
                         }
                     }
                     else
