@@ -58,6 +58,7 @@ namespace CRMMobile.Views
             // The list is emptied before reloading so the new sort order does not mix with rows
             // loaded under the old one.
             vmAnexo.ItemsAnexo.Clear();
+            vmAnexo.LastPage = 1;
             // The load blocks on network calls, so it runs off the UI thread; GetAttachments
             // marshals the refresh flag back to the main thread.
             Task.Run(() => { GetAttachments(); });
