@@ -841,9 +841,10 @@ namespace CRMMobile.Views
                 return;
             }
 
-            if (lista.NextPage == 1)
+            bool primeiraPagina = lista.NextPage == 1;
+            if (primeiraPagina)
             {
-                lista.Clear();
+                Device.BeginInvokeOnMainThread(() => lista.Clear());
             }
             try
             {
@@ -873,7 +874,13 @@ namespace CRMMobile.Views
                     // later pages are appended after it.
                     var listaOrdenada = retorno.items.OrderByDescending(date => date.LastTicketTransferDate.HasValue ? date.LastTicketTransferDate.Value : date.StartDate);
 
-                    lista.AddRange(listaOrdenada);
+                    var itensPagina = listaOrdenada.ToList();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        if (primeiraPagina)
+                            lista.Clear();
+                        lista.AddRange(itensPagina);
+                    });
 
                     AtualizarListasTarefas(tipoLista, string.Empty, focarUltimoRegistro, lastItemBeforeLoading);
 
