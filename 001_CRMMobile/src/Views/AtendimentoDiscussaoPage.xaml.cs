@@ -149,6 +149,7 @@ namespace CRMMobile.Views
         {
            
             ApiServiceReturn result;
+            string textoDiscussao = entryDiscusao.Text;
 
             try
             {
@@ -202,7 +203,16 @@ namespace CRMMobile.Views
             }
             catch
             {
-
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    if (string.IsNullOrEmpty(entryDiscusao.Text))
+                    {
+                        entryDiscusao.Text = textoDiscussao;
+                    }
+                    ListaDiscussao.IsRefreshing = false;
+                    ListaDiscussao.IsEnabled = true;
+                    stackInsertDiscussao.IsEnabled = true;
+                });
             }
         }
 
