@@ -156,6 +156,17 @@ namespace CRMMobile.Views
             }
         }
 
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+
+            if (Parent == null)
+            {
+                MessagingCenter.Unsubscribe<CoverageCoordinate>(this, "PopUpDataCoverage");
+                MessagingCenter.Unsubscribe<SalesItemSigaDetail>(this, "SalesItemSigaDetail");
+            }
+        }
+
         private async void MainThreadSiga(List<SalesItemSigaHeader> p)
         {
             await Task.Run(() =>
