@@ -41,21 +41,20 @@ namespace CRMMobile.Views.Tarefas
 
         }
 
-        private void BtnSave_Clicked(object sender, EventArgs e)
+        private async void BtnSave_Clicked(object sender, EventArgs e)
         {
             if (ModelParam != null && ModelParam.itensRequiredInStep != null)
             {
                 // Task.Run keeps the click handler from blocking; all UI and list changes inside
                 // Save are marshalled back with BeginInvokeOnMainThread.
-                Task.Run(async () =>
+                await Task.Run(async () =>
                 {
                     await Save();
                 });
 
-                // Save runs on a background task and is not awaited, so this check sees the list
-                // before any saved items are removed. The page closes only when every required
-                // field already has a non-empty value at click time.
-                if (!ModelParam.itensRequiredInStep.Any(item => item.FieldValue == null || item.FieldValue?.Length == 0)) //todos os campos preenchidos
+                // Save is awaited and the saved items are removed on the main thread before this
+                // check runs. The page closes only when every required field was saved.
+                if (!ModelParam.itensRequiredInStep.Any()) //todos os campos preenchidos
                 {
                     Navigation.PopAsync(true);
                 }
