@@ -346,7 +346,7 @@ namespace CRMMobile.Views.Tarefas
             // Page 1 means a fresh search, so earlier results are cleared before new ones are
             // appended. Later pages append to what is already shown.
             if (ListaAtdResultado.NextPage == 1)
-                ListaAtdResultado.Clear();
+                await Device.InvokeOnMainThreadAsync(() => ListaAtdResultado.Clear());
 
             try
             {
@@ -387,7 +387,7 @@ namespace CRMMobile.Views.Tarefas
                         LastPage = -1;
 
                     ListaAtdResultado.HasNext = Resultado.hasNext;
-                    ListaAtdResultado.AddRange(Resultado.items);
+                    await Device.InvokeOnMainThreadAsync(() => ListaAtdResultado.AddRange(Resultado.items));
 
                     // The total is set as a string so the label getter can choose between the
                     // none, single and plural resource texts.
