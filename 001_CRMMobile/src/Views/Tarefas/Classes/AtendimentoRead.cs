@@ -64,6 +64,7 @@ namespace CRMMobile.Views.Tarefas.Classes
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() => { loadPopup?.FecharPopupLoad(); });
                 await SOLRITRAApplication.ShowMessageError(ex.Message);
             }
         }
