@@ -68,7 +68,7 @@ namespace CRMMobile.ViewsModel
                 {
                     // Page 1 means a fresh load, so existing items are dropped first.
                     if (LastPage == 1)
-                        ItemsAnexo.Clear();
+                        Device.BeginInvokeOnMainThread(() => ItemsAnexo.Clear());
 
                     AtendimentoArquivoAnexoResult request = await GetAttachmentsAsync(Order);
                     if (!request.hasNext)
@@ -76,8 +76,8 @@ namespace CRMMobile.ViewsModel
                     else
                         LastPage += 1;
 
-                    // AddRange raises its change events from the background thread.
-                    ItemsAnexo.AddRange(request.items);
+                    // AddRange runs on the main thread so its change events are raised there.
+                    Device.BeginInvokeOnMainThread(() => ItemsAnexo.AddRange(request.items));
                 }).Wait();
             }
             catch (Exception)
