@@ -77,6 +77,15 @@ namespace Xamarin.Essentials
     public static class MainThread
     {
         public static void BeginInvokeOnMainThread(Action action) => Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
+
+        /// <summary>Runs the action at once on the main thread, or posts it there from any other.</summary>
+        public static Task InvokeOnMainThreadAsync(Action action)
+        {
+            if (Xamarin.Forms.Device.IsInvokeRequired)
+                return Xamarin.Forms.Device.InvokeOnMainThreadAsync(action);
+            action();
+            return Task.CompletedTask;
+        }
     }
 
     public static class Clipboard

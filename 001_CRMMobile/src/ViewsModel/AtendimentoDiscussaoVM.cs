@@ -125,9 +125,9 @@ namespace CRMMobile.ViewsModel
                 // When loading the first page, the old items are discarded so that a reload does
                 // not duplicate entries.
                 if (LastPage == 1)
-                    ItemsDiscussao.Clear();
+                    Xamarin.Essentials.MainThread.InvokeOnMainThreadAsync(() => ItemsDiscussao.Clear()).Wait();
 
-                Task.Run(async () =>
+                var listaOrdenada = Task.Run(async () =>
                 {
                     var dados = await GetDiscusionsModelAsync();
 
@@ -146,8 +146,15 @@ namespace CRMMobile.ViewsModel
 
                     listaOrderBy = listaOrderBy.OrderBy(x => x.CreateDate).ToList();
 
+                    return listaOrderBy;
+                }).Result;
+
+                // The bound list changes on the main thread, waited for so the grouping below
+                // reads the new items.
+                Xamarin.Essentials.MainThread.InvokeOnMainThreadAsync(() =>
+                {
                     ItemsDiscussao.Clear();
-                    ItemsDiscussao.AddRange(listaOrderBy);
+                    ItemsDiscussao.AddRange(listaOrdenada);
                 }).Wait();
 
                 if (ItemsDiscussao.Any())
