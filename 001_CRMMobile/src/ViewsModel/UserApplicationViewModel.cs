@@ -47,8 +47,7 @@ namespace CRMMobile.ViewsModel
 
         private void ExecuteSaveItemCommand(UserApplicationModel par)
         {
-            // SaveUserApplicationAsync returns void, so Wait only covers the call up to its first
-            // await. The POST may still be running afterwards.
+            // SaveUserApplicationAsync returns a Task, so Wait blocks until the POST has finished.
             Task.Run(() => SaveUserApplicationAsync(par)).Wait();
         }
 
@@ -62,7 +61,7 @@ namespace CRMMobile.ViewsModel
         /// Salvar o usuario
         /// </summary>
         /// <param name="usrApp">Novo usuario</param>
-        private async void SaveUserApplicationAsync(UserApplicationModel usrApp)
+        private async Task SaveUserApplicationAsync(UserApplicationModel usrApp)
         {
             var urlPathApi = $"API/construction-projects/v1/UserApplication";
 
