@@ -72,11 +72,14 @@ namespace CRMMobile.Droid
 
             if (!string.IsNullOrEmpty(intent_String_Obj))
             {
-                // Assumes the main page is a MasterPage; any other page type makes this cast
-                // throw.
-                var masterpage = (Views.Home.MasterPage)Xamarin.Forms.Application.Current.MainPage;
-                var userNotifyModel = Models.UserNotifyModel.Deserialize(intent_String_Obj);
-                masterpage.CarregarAtendimentoAposNotificacao(userNotifyModel);
+                // The notification is handled only when the main page is a MasterPage; any other
+                // page type ignores it.
+                var masterpage = Xamarin.Forms.Application.Current.MainPage as Views.Home.MasterPage;
+                if (masterpage != null)
+                {
+                    var userNotifyModel = Models.UserNotifyModel.Deserialize(intent_String_Obj);
+                    masterpage.CarregarAtendimentoAposNotificacao(userNotifyModel);
+                }
             }
 
         }

@@ -119,6 +119,19 @@ namespace CRMMobile.Tests
         }
 
         [Fact]
+        public void NotificationTappedWhileTheLoginPageShowsLeavesItThere()
+        {
+            using var server = new Server();
+            using var phone = Phone.SignedIn(server);
+            phone.Do("push " + PushFor(server, "1-1-1011"));
+            phone.Do("back");
+            Assert.Contains("page: LoginPage", phone.Do("tap Sim")); // logout
+            string login = phone.Do("open-notification 1");
+            Assert.DoesNotContain("crash:", login);
+            Assert.Contains("page: LoginPage", login);
+        }
+
+        [Fact]
         public void ServerAndPushShapesFillOneModel()
         {
             // As the server lists it: both spellings of the id and of the text.
