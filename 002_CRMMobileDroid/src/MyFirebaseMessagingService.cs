@@ -48,13 +48,12 @@ namespace CRMMobile.Droid
 
             var pendingIntent = PendingIntent.GetActivity(this, notificationId, intent, PendingIntentFlags.Immutable);
 
-            // First throws InvalidOperationException if the payload lacks a "Room" or "body" key,
-            // so no notification is shown.
+            // A missing "Room" or "body" key leaves the title or text empty.
             var notificationBuilder = new NotificationCompat.Builder(this, CRMConstsFirebase.CHANNEL_ID)
                                     .SetSmallIcon(Resource.Drawable.ic_stat_name)
                                     .SetBadgeIconType(Resource.Drawable.ic_stat_name)
-                                    .SetContentTitle(data.First(d => d.Key == "Room").Value)
-                                    .SetContentText(data.First(d => d.Key == "body").Value)
+                                    .SetContentTitle(data.FirstOrDefault(d => d.Key == "Room").Value)
+                                    .SetContentText(data.FirstOrDefault(d => d.Key == "body").Value)
                                     .SetAutoCancel(true)
                                     .SetContentIntent(pendingIntent);
 
