@@ -31,9 +31,9 @@ namespace CRMMobile.Droid.Services
                     shareIntent.SetType(mimeType);
 
                     Android.Net.Uri outputFileUri;
-                    // From API 26 the file is shared through a FileProvider content URI, whose
+                    // From API 24 the file is shared through a FileProvider content URI, whose
                     // authority must match the package name plus ".provider" in the manifest.
-                    if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
                     {
                         shareIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
                         outputFileUri = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".provider", file);
@@ -85,7 +85,7 @@ namespace CRMMobile.Droid.Services
 
                 intent.SetFlags(ActivityFlags.NewTask);
                 Android.Net.Uri path;
-                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
                 {
                     intent.AddFlags(ActivityFlags.GrantReadUriPermission);
                     path = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".provider", file);
