@@ -23,14 +23,20 @@ namespace CRMMobile.Droid.ViewsRenderer
 
         protected override void DispatchDraw(Android.Graphics.Canvas canvas)
         {
+            if (!LoadLists)
+            {
+                base.DispatchDraw(canvas);
+                return;
+            }
+
             // The gradient is centred on the view with a radius of half the height, so on a 1000
             // px tall page it spans 500 px from the middle; beyond that Clamp repeats the last
             // colour.
             var gradient = new Android.Graphics.RadialGradient(Width / 2,
                 Height / 2, (float)(Height / 2.0), new[]
                 {
-                    EdgeColor.ToAndroid().ToArgb(),
-                    CenterColor.ToAndroid().ToArgb()
+                    CenterColor.ToAndroid().ToArgb(),
+                    EdgeColor.ToAndroid().ToArgb()
                 },
                 new float[] { 0, (float)(Height / 2.0) },
                 Shader.TileMode.Clamp);
