@@ -188,6 +188,14 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
+    /// <summary>The text colours of a view; here one colour for every state.</summary>
+    public class ColorStateList : Java.Lang.Object
+    {
+        internal ColorStateList(Android.Graphics.Color color) { Color = color; }
+
+        internal Android.Graphics.Color Color { get; }
+    }
+
     public class Resources : Java.Lang.Object
     {
         internal static readonly Resources System = new Resources();

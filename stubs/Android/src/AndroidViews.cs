@@ -167,6 +167,8 @@ namespace Android.Widget
 
         public void SetText(Java.Lang.ICharSequence text, BufferType type) => TextFormatted = text;
         public void SetTextColor(Android.Graphics.Color color) => CurrentTextColor = color;
+        public Android.Content.Res.ColorStateList TextColors => new Android.Content.Res.ColorStateList(CurrentTextColor);
+        public void SetTextColor(Android.Content.Res.ColorStateList colors) => CurrentTextColor = colors.Color;
 
         public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
     }

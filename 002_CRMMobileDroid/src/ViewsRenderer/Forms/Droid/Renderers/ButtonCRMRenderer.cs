@@ -23,6 +23,8 @@ namespace CRMMobile.Droid.ViewsRenderer.Forms.Droid.Renderers
 
         public Android.Graphics.Color BackgroundColorDisabled { get; set; } = Android.Graphics.Color.Rgb(74, 92, 96);
 
+        private Android.Content.Res.ColorStateList defaultTextColors;
+
         protected override void OnElementChanged(ElementChangedEventArgs<Button> args)
         {
             base.OnElementChanged(args);
@@ -37,7 +39,7 @@ namespace CRMMobile.Droid.ViewsRenderer.Forms.Droid.Renderers
         {
             base.OnElementPropertyChanged(sender, args);
 
-            // Re-enabling a button does not restore its text colour here.
+            // Re-enabling a button restores its text colour here.
             if (args.PropertyName == "IsEnabled")
             {
                 this.SetColors();
@@ -46,9 +48,22 @@ namespace CRMMobile.Droid.ViewsRenderer.Forms.Droid.Renderers
 
         private void SetColors()
         {
+            if (this.defaultTextColors == null)
+            {
+                this.defaultTextColors = this.Control.TextColors;
+            }
+
             if (!Element.IsEnabled)
             {
                 this.Control.SetTextColor(this.TextColorDisabled);
+            }
+            else if (Element.TextColor != Xamarin.Forms.Color.Default)
+            {
+                this.Control.SetTextColor(Element.TextColor.ToAndroid());
+            }
+            else
+            {
+                this.Control.SetTextColor(this.defaultTextColors);
             }
         }
     }
