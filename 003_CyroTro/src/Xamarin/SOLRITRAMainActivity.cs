@@ -255,9 +255,16 @@ namespace CyroTro.Xamarin
                 }
             }
 
-            // GetImei may throw where the phone permission is not granted; nothing here catches
-            // it.
-            string deviceId = ((Android.Telephony.TelephonyManager)context.GetSystemService(Android.Content.Context.TelephonyService)).GetImei(0);
+            // GetImei may throw where the phone permission is not granted or the call is missing;
+            // the hash below is used then.
+            string deviceId = null;
+            try
+            {
+                deviceId = ((Android.Telephony.TelephonyManager)context.GetSystemService(Android.Content.Context.TelephonyService)).GetImei(0);
+            }
+            catch (Exception)
+            {
+            }
 
             if (!String.IsNullOrEmpty(deviceId))
             {
@@ -558,8 +565,12 @@ namespace CyroTro.Xamarin
 
         public void RestoreDataBase()
         {
-            // Each live file is deleted even when no backup exists for it, so a missing backup
-            // -wal leaves no stale -wal beside the restored database.
+            string mainDb = SOLRITRADependencyService.Get<IFileAccessHelper>().GetLocalFilePath(SOLRITRAApplication.GetInstance().GetDataBaseName());
+            if (!System.IO.File.Exists(ListFromTo[mainDb]))
+                return;
+
+            // When the main backup exists, each live file is deleted even when no backup exists
+            // for it, so a missing backup -wal leaves no stale -wal beside the restored database.
             foreach (KeyValuePair<string, string> dic in ListFromTo)
             {
                 if (System.IO.File.Exists(dic.Key))
@@ -611,7 +622,7 @@ namespace CyroTro.Xamarin
                Android.Net.Uri outputUri;
                // This branch uses the package name plus ".fileprovider" as authority, unlike
                // OpenFile's fixed name; both need manifest entries.
-               if ((int)Android.OS.Build.VERSION.SdkInt > 26)
+               if ((int)Android.OS.Build.VERSION.SdkInt >= 24)
                {
                    sendIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
                    outputUri = AndroidX.Core.Content.FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.PackageName + ".fileprovider", file);
