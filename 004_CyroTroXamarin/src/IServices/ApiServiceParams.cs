@@ -44,7 +44,7 @@ namespace CyroTro.Xamarin.IServices
                 }
 
                 if (this.Filters != null && this.Filters.Count > 0) // Dependendo da API, como é o caso da Valrelin, apenas 1 filtro é permitido
-                    fullAddress += "&$filter=(" + this.Filters[0] + ")";
+                    fullAddress += (fullAddress.Contains("?") ? "&" : "?") + "$filter=(" + this.Filters[0] + ")";
 
                 return fullAddress;
             }
