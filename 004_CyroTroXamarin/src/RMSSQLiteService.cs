@@ -5,6 +5,8 @@ namespace CyroTro.Xamarin
 {
     public class RMSSQLiteService
     {
+        private static SQLiteConnection connection;
+
         public RMSSQLiteService()
         {
         }
@@ -18,12 +20,17 @@ namespace CyroTro.Xamarin
         public static SQLiteConnection GetConnection()
         {
             string dataBaseFileName = SOLRITRAApplication.GetInstance().GetDataBaseName();
-            return new SQLiteConnection(SOLRITRADependencyService.Get<IFileAccessHelper>().GetLocalFilePath(dataBaseFileName), storeDateTimeAsTicks: true);
+            connection = new SQLiteConnection(SOLRITRADependencyService.Get<IFileAccessHelper>().GetLocalFilePath(dataBaseFileName), storeDateTimeAsTicks: true);
+            return connection;
         }
 
         public static void CloseConnection()
         {
-            GetConnection().Close();
+            if (connection != null)
+            {
+                connection.Close();
+                connection = null;
+            }
         }
     }
 }
