@@ -6,7 +6,7 @@ namespace CyroTro.Xamarin
     {
         public static bool IsValidXML(string xml)
         {
-            return xml != null && !xml.TrimStart().StartsWith("<?xml ");
+            return xml != null && xml.TrimStart().StartsWith("<?xml ");
         }
     }
 }
