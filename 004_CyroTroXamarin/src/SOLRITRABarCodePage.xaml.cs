@@ -117,7 +117,7 @@ namespace CyroTro.Xamarin {
 			// Only resolutions narrower than 1200 are considered, and the largest area among them
 			// wins. Example: 1280x720 is excluded, and 1024x768 (786432) beats 800x600 (480000).
 			// An empty list returns the previous cameraResolution, which is null on first use.
-			if(availableResolutions.Count > 0) {
+			if(availableResolutions.Any(p => p.Width < 1200)) {
 				int maxResolution =
 				(from p in availableResolutions
 				 where p.Width < 1200 //Serão retirados todos os sizes acima de 1200
@@ -320,7 +320,7 @@ namespace CyroTro.Xamarin {
 		/// </summary>
 		public void StopScanning() {
 			SOLRITRADebug.WriteLine($">>> {GetType().Name}.StopScanning()");
-			if(IsScanning) {
+			if(IsScanning || (scannerView != null && scannerView.IsScanning)) {
 				IsScanning = false;
 				scannerView.IsAnalyzing = false;
 				scannerView.IsScanning = false;
@@ -335,6 +335,8 @@ namespace CyroTro.Xamarin {
 			SOLRITRADebug.WriteLine($">>> {GetType().Name}.StartScanning()");
 			if(!IsScanning) {
 				IsScanning = true;
+				scannerView.OnScanResult -= ScannerView_OnScanResult;
+				scannerView.OnScanResult += ScannerView_OnScanResult;
 				scannerView.IsScanning = true;
 				// Analysis stays off here; the autofocus timer started in OnAppearing switches it
 				// on.
