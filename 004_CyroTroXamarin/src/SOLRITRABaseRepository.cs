@@ -16,10 +16,10 @@ namespace CyroTro.Xamarin
     public class SOLRITRABaseRepository<T> where T : SOLRITRARecord, IDisposable, new()
     {
         /// <summary>
-        /// Static, so a single lock is shared by all repositories of the same T. Repositories of
-        /// different T use different locks.
+        /// Static and bound to the open generic type, so a single lock is shared by all
+        /// repositories, whatever their T.
         /// </summary>
-        protected static object locker = new object();
+        protected static object locker = typeof(SOLRITRABaseRepository<>);
         protected SQLiteConnection conn;
 
         private SQLiteAsyncConnection _asyncConn;
@@ -84,7 +84,7 @@ namespace CyroTro.Xamarin
         /// <returns>Resultado da execução - true para registro efetuado com sucesso - false para erro na gravação do registro.</returns>
         public virtual bool Save(T item)
         {
-            // Save returns true even when validation rejects the item and nothing is written.
+            // Save returns false when validation rejects the item and nothing is written.
             if (doValidateItem(item))
             {
                 SOLRITRADebug.WriteLine($">>> {this.GetType().Name}.Save({item})");
@@ -100,8 +100,9 @@ namespace CyroTro.Xamarin
                     // override stay serialized.
                     OnSaveItem(item);
                 }
+                return true;
             }
-            return true;
+            return false;
         }
 
         /// <summary>
