@@ -72,6 +72,7 @@ namespace CyroTro.Xamarin
             imgUnchecked = new Image
             {
                 IsVisible = true,
+                Source = (ImageSource)GetValue(SourceUncheckedProperty),
                 HeightRequest = 50,
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalOptions = LayoutOptions.Center,
