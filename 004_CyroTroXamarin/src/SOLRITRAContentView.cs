@@ -8,17 +8,18 @@ namespace CyroTro.Xamarin
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public class SOLRITRAContentView : ContentView, INotifyPropertyChanged
     {
-        public event PropertyChangedEventHandler PropertyChanged;
+        public new event PropertyChangedEventHandler PropertyChanged
+        {
+            add { base.PropertyChanged += value; }
+            remove { base.PropertyChanged -= value; }
+        }
         /// <summary>
-        /// Raises PropertyChanged for the calling member's name when a handler is attached; does
-        /// nothing when none is.
+        /// Raises PropertyChanged for the calling member's name through the bindable object, so
+        /// bindings see it too.
         /// </summary>
         protected void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
         {
-            if (PropertyChanged != null)
-            {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-            }
+            OnPropertyChanged(propertyName);
         }
     }
 }
