@@ -9,7 +9,7 @@ namespace CyroTro.Xamarin
         {
             text = text.Replace(',', '.');
 
-            NumberStyles styles = NumberStyles.AllowDecimalPoint;
+            NumberStyles styles = NumberStyles.AllowDecimalPoint | NumberStyles.AllowLeadingSign;
             return decimal.TryParse(text, styles, NumberFormatInfo.InvariantInfo, out value);
         }
 
@@ -22,7 +22,7 @@ namespace CyroTro.Xamarin
             {
                 return result;
             }
-            return decimal.Parse(text);
+            return decimal.Parse(text, NumberFormatInfo.InvariantInfo);
         }
 
 
