@@ -152,12 +152,15 @@ namespace CyroTro.Xamarin
             using (var stream = await file.OpenAsync(StandardStorage.FileAccess.ReadAndWrite))
             {
                 await stream.WriteAsync(data, 0, data.Length);
+                stream.SetLength(data.Length);
             }
         }
 
         public static async void WriteAllText(string filepath, string data)
         {
-            var file = await GetFile(filepath);
+            string dirName = Path.GetDirectoryName(filepath);
+            string fileName = Path.GetFileName(filepath);
+            var file = await CreateOrOpenFile(dirName + (dirName.EndsWith("/") ? String.Empty : "/"), fileName);
             if (file != null)
             {
                 await file.WriteAllTextAsync(data);
