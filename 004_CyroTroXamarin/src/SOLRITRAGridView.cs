@@ -29,6 +29,11 @@ namespace CyroTro.Xamarin
         private ObservableCollection<object> _observableSource;
 
         /// <summary>
+        /// Coleção de origem observada diretamente para receber as notificações
+        /// </summary>
+        private INotifyCollectionChanged _notifySource;
+
+        /// <summary>
         /// Retorna uma instância da lista de itens
         /// </summary>
         protected ObservableCollection<object> ObservableSource
@@ -71,7 +76,7 @@ namespace CyroTro.Xamarin
                     break;
 
                 case NotifyCollectionChangedAction.Move:
-                    var o = ObservableSource[e.OldStartingIndex];
+                    var o = ((IList)sender)[e.NewStartingIndex];
                     Children.RemoveAt(e.OldStartingIndex);
                     Children.Insert(e.NewStartingIndex, GetItemView(o));
                     break;
@@ -82,7 +87,7 @@ namespace CyroTro.Xamarin
 
                 case NotifyCollectionChangedAction.Replace:
                     Children.RemoveAt(e.OldStartingIndex);
-                    Children.Insert(e.NewStartingIndex, GetItemView(ObservableSource[e.NewStartingIndex]));
+                    Children.Insert(e.NewStartingIndex, GetItemView(((IList)sender)[e.NewStartingIndex]));
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
@@ -208,6 +213,10 @@ namespace CyroTro.Xamarin
             // row and column definitions are kept.
             Children.Clear();
 
+            if (_notifySource != null)
+                _notifySource.CollectionChanged -= CollectionChanged;
+            _notifySource = null;
+
             if (ItemsSource == null)
             {
                 ObservableSource = null;
@@ -253,6 +262,8 @@ namespace CyroTro.Xamarin
                 // Only an ObservableCollection<T> source gets change tracking. Any other list is
                 // drawn once and is not watched.
                 ObservableSource = new ObservableCollection<object>(ItemsSource.Cast<object>());
+                _notifySource = (INotifyCollectionChanged)ItemsSource;
+                _notifySource.CollectionChanged += CollectionChanged;
             }
         }
 
