@@ -31,10 +31,12 @@ namespace CyroTro.Xamarin
             remove
             {
                 _clicked -= value;
-                RemoveEventTapped();
+                if (_clicked == null)
+                    RemoveEventTapped();
             }
         }
         private event EventHandler _clicked;
+        private TapGestureRecognizer _tapRecognizer;
 
         #endregion
 
@@ -51,9 +53,12 @@ namespace CyroTro.Xamarin
         /// </summary>
         protected void AddEventTapped()
         {
+            if (_tapRecognizer != null)
+                return;
             var myTapGestureRecognizer = new TapGestureRecognizer();
             myTapGestureRecognizer.Tapped += TapGestureRecognizer_Tapped;
             this.GestureRecognizers.Add(myTapGestureRecognizer);
+            _tapRecognizer = myTapGestureRecognizer;
         }
 
         /// <summary>
@@ -61,7 +66,11 @@ namespace CyroTro.Xamarin
         /// </summary>
         protected void RemoveEventTapped()
         {
-            GestureRecognizers.Clear();
+            if (_tapRecognizer == null)
+                return;
+            _tapRecognizer.Tapped -= TapGestureRecognizer_Tapped;
+            GestureRecognizers.Remove(_tapRecognizer);
+            _tapRecognizer = null;
         }
 
         /// <summary>
