@@ -21,10 +21,10 @@ namespace CyroTro.Xamarin
                 CacheValidity = new TimeSpan(1000, 0, 0) // cache for 1000 hours 
             };
 
-            // A string that is not an absolute URI makes the Uri constructor throw. Other value
+            // A string that is not an absolute URI yields a source with no Uri. Other value
             // types yield a source with no Uri.
-            if (value is string url)
-                res.Uri = new Uri(url);
+            if (value is string url && Uri.TryCreate(url, UriKind.Absolute, out var parsed))
+                res.Uri = parsed;
             if (value is Uri uri)
                 res.Uri = uri;
 
