@@ -21,7 +21,7 @@ namespace CyroTro.Xamarin
             BindableProperty.Create(nameof(StepValue),
                                        typeof(double),
                                        typeof(SOLRITRAPercentualSlider),
-                                       1f,
+                                       1.0,
                                        BindingMode.OneWay);
 
         public SOLRITRAPercentualSlider()
