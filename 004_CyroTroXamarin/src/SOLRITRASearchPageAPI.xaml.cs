@@ -314,9 +314,16 @@ namespace CyroTro.Xamarin
             return new ViewCell {View = layoutList};
         }
 
-        private void EntSearch_Completed(object sender, System.EventArgs e)
+        private async void EntSearch_Completed(object sender, System.EventArgs e)
         {
-            SearchBar_SearchButtonPressed(null, null);
+            try
+            {
+                await SearchBar_SearchButtonPressed(null, null);
+            }
+            catch (System.Exception ex)
+            {
+                await DisplayAlert(string.Empty, ex.Message, "OK");
+            }
         }
 
         private void SetUncheckButtonsFieldSearch(string nameBtnOut)
@@ -343,9 +350,16 @@ namespace CyroTro.Xamarin
             SetUncheckButtonsFieldSearch(((SOLRITRAFilterButton) btn.BindingContext).ButtonName);
         }
 
-        private void ImgSearch_Clicked(object sender, System.EventArgs e)
+        private async void ImgSearch_Clicked(object sender, System.EventArgs e)
         {
-            SearchBar_SearchButtonPressed(null, null);
+            try
+            {
+                await SearchBar_SearchButtonPressed(null, null);
+            }
+            catch (System.Exception ex)
+            {
+                await DisplayAlert(string.Empty, ex.Message, "OK");
+            }
         }
 
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
@@ -407,6 +421,7 @@ namespace CyroTro.Xamarin
                         }
 
                     // Reassigned on every page so the list view picks up appended items.
+                    listViewResult.ItemsSource = null;
                     listViewResult.ItemsSource = listItems;
                     
                     slMore.IsVisible = hasNext;
