@@ -17,9 +17,9 @@ namespace CyroTro.Xamarin
             pos.X = view.X;
             pos.Y = view.Y;
 
-            // The walk continues only while the next parent's runtime type is exactly
-            // VisualElement; a parent of a derived type such as a layout or page ends it.
-            for (var element = (VisualElement)view.Parent; element != null && element.Parent.GetType() == typeof(VisualElement); element = (VisualElement)element.Parent)
+            // The walk continues while the next parent is a VisualElement, including
+            // derived types such as a layout or page; any other parent ends it.
+            for (var element = view.Parent as VisualElement; element != null; element = element.Parent as VisualElement)
             {
                 pos.X += element.X;
                 pos.Y += element.Y;
