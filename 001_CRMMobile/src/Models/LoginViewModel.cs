@@ -109,9 +109,9 @@ namespace CRMMobile.Models
 
         protected override async void OnConfigurate_ClickedAsync()
         {
-            // Removes every page but LoginPage; removing while indexing forward skips the entry
-            // that shifts into the freed slot.
-            for (int i = 0; i < Navigation.NavigationStack.Count; i++)
+            // Removes every page but LoginPage; walking from the end means removing an entry never
+            // shifts a page not yet visited.
+            for (int i = Navigation.NavigationStack.Count - 1; i >= 0; i--)
             {
                 if (!(Navigation.NavigationStack[i] is LoginPage))
                 {
