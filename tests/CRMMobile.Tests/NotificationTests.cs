@@ -13,7 +13,7 @@ using Xunit;
 namespace CRMMobile.Tests
 {
     /// <summary>
-    /// Notifications: push registration, the inbox and its badge, receiving a push and opening its ticket (M10, M24-M28).
+    /// Notifications: push registration, the inbox and its badge, receiving a push and opening its ticket.
     /// </summary>
     public class NotificationTests
     {

@@ -4,8 +4,8 @@ using Xunit;
 namespace CRMMobile.Tests
 {
     /// <summary>
-    /// Setup, sign-in, automatic sign-in, settings, about, logoff and the connectivity watch (M3-M8, M22, M23, M29,
-    /// M30), and the branches LoginManager.OpenLogin takes at the start.
+    /// Setup, sign-in, automatic sign-in, settings, about, logoff and the connectivity watch, and the branches
+    /// LoginManager.OpenLogin takes at the start.
     /// </summary>
     public class SignInTests
     {

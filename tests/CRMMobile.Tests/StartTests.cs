@@ -3,7 +3,7 @@ using Xunit;
 namespace CRMMobile.Tests
 {
     /// <summary>
-    /// The program's start on the device: splash, bootstrap, first screen, back key (M1-M3, M31, M32).
+    /// The program's start on the device: splash, bootstrap, first screen, back key.
     /// </summary>
     public class StartTests
     {

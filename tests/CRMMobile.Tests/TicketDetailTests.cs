@@ -12,7 +12,7 @@ using Xunit;
 namespace CRMMobile.Tests
 {
     /// <summary>
-    /// Ticket search and filters, and the ticket's report, solution, discussion and attachments (M15-M20).
+    /// Ticket search and filters, and the ticket's report, solution, discussion and attachments.
     /// </summary>
     public class TicketDetailTests
     {

@@ -18,7 +18,7 @@ using Xunit;
 namespace CRMMobile.Tests
 {
     /// <summary>
-    /// The ticket home, lists, detail, approve and reject, and pending fields (M11-M14, M21), signed in as ana.
+    /// The ticket home, lists, detail, approve and reject, and pending fields, signed in as ana.
     /// </summary>
     public class TicketTests
     {
