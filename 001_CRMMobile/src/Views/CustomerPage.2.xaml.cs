@@ -1,6 +1,0 @@
-namespace CRMMobile.Views
-{
-    public partial class CustomerPage
-    {
-    }
-}
