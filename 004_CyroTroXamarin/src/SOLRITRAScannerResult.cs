@@ -75,11 +75,11 @@ namespace CyroTro.Xamarin
 
             foreach (var item in result.ResultPoints)
             {
-                var tmp = new Point();
-                tmp.X = item.X * screenConverter.X;
-                tmp.Y = item.Y * screenConverter.Y;
+                var point = new Point();
+                point.X = item.X * screenConverter.X;
+                point.Y = item.Y * screenConverter.Y;
 
-                listPoints.Add(tmp);
+                listPoints.Add(point);
             }
             return listPoints;
         }

@@ -298,9 +298,9 @@ namespace CRMMobile.Views
         {
 
 
-            AtendimentoDiscussaoModel test = (AtendimentoDiscussaoModel)e.Item;
+            AtendimentoDiscussaoModel discussao = (AtendimentoDiscussaoModel)e.Item;
 
-            await AppCRMMobile.OpenPageSingleAsync(new TextoPage(test.TicketCode, test.Nome, test.CreateDate, test.DiscussionDescription, test.BackGroundColorDiscussion, LayoutOptions.CenterAndExpand, LayoutOptions.Start), Navigation);
+            await AppCRMMobile.OpenPageSingleAsync(new TextoPage(discussao.TicketCode, discussao.Nome, discussao.CreateDate, discussao.DiscussionDescription, discussao.BackGroundColorDiscussion, LayoutOptions.CenterAndExpand, LayoutOptions.Start), Navigation);
         }
 
 

@@ -113,13 +113,13 @@ namespace CRMMobile.Services.Atendimento
 
         private string ValidUserName(string userCreated, string name)
         {
-            string temp = name;
+            string nomeExibido = name;
             if (string.IsNullOrEmpty(userCreated))
-                temp = Resx.AppResource.CrmLabelIdefinido;
+                nomeExibido = Resx.AppResource.CrmLabelIdefinido;
             else if (userCreated.ToUpper() == this.CurrentUser.ToUpper())
-                temp = Resx.AppResource.CrmLabelVoce;
+                nomeExibido = Resx.AppResource.CrmLabelVoce;
 
-            return " " + temp;
+            return " " + nomeExibido;
         }
 
         private void SetLastUserDescription(string usersNames, string complemento, int xPos)
