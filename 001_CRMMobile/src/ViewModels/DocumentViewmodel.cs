@@ -88,8 +88,8 @@ namespace CRMMobile.ViewModels
             try
             {
                 var mainVM = MainViewModel.GetInstance();
-                ICRMMobileApi crmMovile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
-                var getFileRecordResult = await crmMovile.GetFileRecord(new GetFileRecordInput { FileRecordId = fileRecord.FileRecordId },
+                ICRMMobileApi crmMobile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
+                var getFileRecordResult = await crmMobile.GetFileRecord(new GetFileRecordInput { FileRecordId = fileRecord.FileRecordId },
                     "Bearer " + mainVM.Token.AccessToken);
 
                 if (getFileRecordResult.Success)
@@ -168,8 +168,8 @@ namespace CRMMobile.ViewModels
             try
             {
                 var mainVM = MainViewModel.GetInstance();
-                var crmMovile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
-                var loadFileRecordResult = await crmMovile.LoadFilerecord(new LoadFileRecordInput { PersonId = _personId, UserId = Convert.ToInt32(mainVM.Token.UserId) },
+                var crmMobile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
+                var loadFileRecordResult = await crmMobile.LoadFilerecord(new LoadFileRecordInput { PersonId = _personId, UserId = Convert.ToInt32(mainVM.Token.UserId) },
                     "Bearer " + mainVM.Token.AccessToken);
 
                 if (loadFileRecordResult.Success)

@@ -171,8 +171,8 @@ namespace CRMMobile.ViewModels
             try
             {
                 int quoteId = main.SalesItemTemplate.QuoteId;
-                ICRMMobileApi apiCRMMoibile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
-                CRMQuoteInfoResumenResponse result = await apiCRMMoibile.QuoteInfoResumen(new QuoteConfirmInput
+                ICRMMobileApi apiCRMMobile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
+                CRMQuoteInfoResumenResponse result = await apiCRMMobile.QuoteInfoResumen(new QuoteConfirmInput
                 {
                     QuoteId = quoteId
                 }, "Bearer " + main.Token.AccessToken);
@@ -316,7 +316,7 @@ namespace CRMMobile.ViewModels
                     return;
                 }
                 int quoteId = main.SalesItemTemplate.QuoteId;
-                ICRMMobileApi apiCRMMoibile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
+                ICRMMobileApi apiCRMMobile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
                 var setQuoteDeliveryInput = new SetQuoteDeliveryInput
                 {
                     QuoteId = quoteId,
@@ -324,7 +324,7 @@ namespace CRMMobile.ViewModels
                     UserName = main.Token.UserName,
                     DeliveryOption = DeliveryListSelected.EnumName
                 };
-                CRMQuoteDeliveryResponse result = await apiCRMMoibile.SetQuoteDelivery(setQuoteDeliveryInput, "Bearer " + main.Token.AccessToken);                
+                CRMQuoteDeliveryResponse result = await apiCRMMobile.SetQuoteDelivery(setQuoteDeliveryInput, "Bearer " + main.Token.AccessToken);                
                 if (result.Success)
                 {
                     if (result.IsWarning)

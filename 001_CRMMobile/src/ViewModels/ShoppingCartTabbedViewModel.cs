@@ -55,8 +55,8 @@ namespace CRMMobile.ViewModels
             try
             {
 
-                ICRMMobileApi apiCRMMoibile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
-                CRMGetCartViewQuoteResponse response = await apiCRMMoibile.GetCartViewSummaryAll(quoteId, "Bearer " + main.Token.AccessToken);
+                ICRMMobileApi apiCRMMobile = RestService.For<ICRMMobileApi>(ConfigurationApp.UrlBase);
+                CRMGetCartViewQuoteResponse response = await apiCRMMobile.GetCartViewSummaryAll(quoteId, "Bearer " + main.Token.AccessToken);
                 if (response.Success)
                 {
                     // Set when any subscription line is present; it then makes every tab require

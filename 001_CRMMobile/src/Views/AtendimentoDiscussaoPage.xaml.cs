@@ -156,7 +156,7 @@ namespace CRMMobile.Views
 
                 // The text is read here, on a worker thread, before the entry is cleared on the
                 // main thread below.
-                AtendimentoDiscussaoModel atendimentoDiscussoa = new AtendimentoDiscussaoModel()
+                AtendimentoDiscussaoModel atendimentoDiscussao = new AtendimentoDiscussaoModel()
                 {
                     CompanyId = viewModelDiscussao.CompanyId,
                     LocationId = viewModelDiscussao.LocationId,
@@ -174,14 +174,14 @@ namespace CRMMobile.Views
 
 
                 string URL = "API/construction-projects/v1/Tickets/" +
-                             $"{atendimentoDiscussoa.CompanyId}|{atendimentoDiscussoa.LocationId}|{atendimentoDiscussoa.TicketId}/discussionDetails";
+                             $"{atendimentoDiscussao.CompanyId}|{atendimentoDiscussao.LocationId}|{atendimentoDiscussao.TicketId}/discussionDetails";
 
-                ApiServiceParams servieParam = APICRMService.SetApiServiceParams(string.Empty, string.Empty, URL);
-                servieParam.RequestTypes = ApiRequestTypes.PostAsync;
-                servieParam.Content = JsonConvert.SerializeObject(atendimentoDiscussoa);
+                ApiServiceParams serviceParam = APICRMService.SetApiServiceParams(string.Empty, string.Empty, URL);
+                serviceParam.RequestTypes = ApiRequestTypes.PostAsync;
+                serviceParam.Content = JsonConvert.SerializeObject(atendimentoDiscussao);
 
                 APICRMService appService = new APICRMService();
-                result = await appService.CRMApiServiceAccess(servieParam);
+                result = await appService.CRMApiServiceAccess(serviceParam);
 
                 // After posting, paging resets to the first page and the view scrolls to the end
                 // so the new message is visible.
