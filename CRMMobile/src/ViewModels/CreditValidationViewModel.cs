@@ -203,27 +203,6 @@ namespace CRMMobile.ViewModels
 
                 #endregion
             }
-            catch (AggregateException ex)
-            {
-                // A BadRequest ApiException as the first inner exception has its body read as
-                // CRMCreditValidationResponse for the server's message; other failures show a
-                // generic error.
-                var exApi = ex.InnerExceptions[0] as ApiException;
-                if (exApi != null &&
-                    exApi.StatusCode == HttpStatusCode.BadRequest)
-                {
-                    Sucess = false;
-                    await PopupNavigation.Instance.PopAllAsync(true);
-                    var errorObj = await exApi.GetContentAsAsync<CRMCreditValidationResponse>();
-
-                    await Application.Current.MainPage.DisplayAlert("Información", errorObj.Message, "Aceptar");
-                    return;
-                }
-                Sucess = false;
-                await PopupNavigation.Instance.PopAllAsync(true);
-                await Application.Current.MainPage.DisplayAlert("Error", ex.InnerExceptions[0].Message, "Aceptar");
-                return;
-            }
             catch (ApiException ex)
             {
                 // This path handles an ApiException thrown unwrapped; a BadRequest shows the

@@ -246,21 +246,6 @@ namespace CRMMobile.ViewModels
 
                 #endregion
             }
-            catch (AggregateException ex)
-            {
-                var exApi = ex.InnerExceptions[0] as ApiException;
-                if (exApi != null &&
-                    exApi.StatusCode == HttpStatusCode.BadRequest)
-                {
-                    await PopupNavigation.Instance.PopAllAsync(true);
-                    var errorObj = await exApi.GetContentAsAsync<CRMCustomerSearchResponse>();
-
-                    await Application.Current.MainPage.DisplayAlert("Información", errorObj.Message, "Aceptar");
-                    return;
-                }
-                await PopupNavigation.Instance.PopAllAsync(true);
-                await Application.Current.MainPage.DisplayAlert("Error", ex.InnerExceptions[0].Message, "Aceptar");
-            }
             catch (ApiException ex)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);

@@ -918,23 +918,6 @@ namespace CRMMobile.ViewModels
                     await Application.Current.MainPage.DisplayAlert("Información", customerCreditScoreResult.Message, "Aceptar");
                 }
             }
-            catch (AggregateException aggre)
-            {
-                // Only a 400 body is read and shown here.
-                var ex = aggre.InnerExceptions[0];
-
-                if (ex is ApiException apiEx && apiEx.StatusCode == HttpStatusCode.BadRequest)
-                {
-                    await PopupNavigation.Instance.PopAllAsync(true);
-                    var refitApi = await apiEx.GetContentAsAsync<CRMCreditValidationResponse>();
-                    await Application.Current.MainPage.DisplayAlert("Información", refitApi.Message, "Aceptar");
-                }
-                else
-                {
-                    await PopupNavigation.Instance.PopAllAsync(true);
-                    await Application.Current.MainPage.DisplayAlert("Error Api RefecrefreshCustomerinfo", aggre.Message, "Aceptar");
-                }
-            }
             catch (ApiException apiException)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);

@@ -100,26 +100,6 @@ namespace CRMMobile.ViewModels
                     return;
                 }
             }
-            catch (AggregateException ex)
-            {
-                var exception = ex.InnerExceptions[0];
-                if (exception is Refit.ApiException exApi)
-                {
-                    if (exApi.StatusCode == System.Net.HttpStatusCode.BadRequest)
-                    {
-                        await PopupNavigation.Instance.PopAllAsync(true);
-                        var refitApi = await exApi.GetContentAsAsync<CRMQuoteDetailsResponse>();
-                        await Application.Current.MainPage.DisplayAlert("Información", refitApi.Message, "Aceptar");
-
-                        return;
-                    }
-                }
-
-                if (PopupNavigation.Instance.PopupStack.Count > 0)
-                {
-                    await PopupNavigation.Instance.PopAllAsync(true);
-                }
-            }
             catch (Refit.ApiException exApi)
             {
                 await PopupNavigation.Instance.PopAllAsync(true);

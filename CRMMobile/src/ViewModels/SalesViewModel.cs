@@ -147,25 +147,6 @@ namespace CRMMobile.ViewModels
                 await PopupNavigation.Instance.PopAllAsync();
                 await Application.Current.MainPage.DisplayAlert("Información", customerCreditScoreResult.Message, "Aceptar");
             }
-            catch (System.AggregateException ex)
-            {
-                // Mapeamos la excepcion
-                ApiException exApi = ex.InnerExceptions[0] as ApiException;
-                // A BadRequest body is read as CRMCreditValidationResponse to show the server
-                // message.
-                if (exApi != null &&
-                    exApi.StatusCode == System.Net.HttpStatusCode.BadRequest)
-                {
-                    await PopupNavigation.Instance.PopAllAsync();
-                    var customerCreditScoreResult = await exApi.GetContentAsAsync<CRMCreditValidationResponse>();
-                    await Application.Current.MainPage.DisplayAlert("Información", customerCreditScoreResult.Message, "Aceptar");
-                }
-                else
-                {
-                    await PopupNavigation.Instance.PopAllAsync();
-                    await Application.Current.MainPage.DisplayAlert("Información SearchCustomer ", ex.InnerExceptions[0].Message, "Aceptar");
-                }
-            }
             catch (Refit.ApiException exApi)
             {
                 await PopupNavigation.Instance.PopAllAsync();
