@@ -87,7 +87,7 @@ namespace CyroTro.Xamarin
             return result;
         }
 
-        public static async void DeleteFile(string path)
+        public static async Task DeleteFile(string path)
         {
             if (await FileExists(path))
             {
@@ -143,7 +143,7 @@ namespace CyroTro.Xamarin
             return await iFolder.CreateFileAsync(filename, CreationCollisionOption.OpenIfExists);
         }
 
-        public static async void WriteAllBytes(string filepath, byte[] data)
+        public static async Task WriteAllBytes(string filepath, byte[] data)
         {
             string dirName = Path.GetDirectoryName(filepath);
             string fileName = Path.GetFileName(filepath);
@@ -156,7 +156,7 @@ namespace CyroTro.Xamarin
             }
         }
 
-        public static async void WriteAllText(string filepath, string data)
+        public static async Task WriteAllText(string filepath, string data)
         {
             string dirName = Path.GetDirectoryName(filepath);
             string fileName = Path.GetFileName(filepath);

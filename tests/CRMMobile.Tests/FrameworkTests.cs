@@ -30,7 +30,7 @@ namespace CRMMobile.Tests
             public string GetDirectoryPictureAppPath() => folder;
         }
 
-        static TestApp StartApp(Page mainPage = null)
+        internal static SOLRITRAApplication StartApp(Page mainPage = null)
         {
             Xamarin.Forms.Forms.Init(new Android.App.Activity(), null);
             DependencyService.RegisterSingleton<IFileAccessHelper>(new DeviceFiles());
@@ -103,6 +103,16 @@ namespace CRMMobile.Tests
             Assert.Equal("ana123", new SOLRITRACriptografia().Decrypt(read.SenhaCriptografada));
             // An unknown login falls back to the first configuration.
             Assert.Equal(read.Id, SOLRITRAApplication.GetConfigLib("bruno").Id);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task FilesAreWrittenAndDeletedBeforeTheCallReturns()
+        {
+            string path = Path.Combine(Directory.CreateTempSubdirectory("crm-files-").FullName, "nota.bin");
+            await SOLRITRAFileSystem.WriteAllBytes(path, new byte[] { 1, 2, 3 });
+            Assert.Equal(new byte[] { 1, 2, 3 }, await SOLRITRAFileSystem.GetAllBytes(path));
+            await SOLRITRAFileSystem.DeleteFile(path);
+            Assert.False(await SOLRITRAFileSystem.FileExists(path));
         }
     }
 }
