@@ -9,6 +9,7 @@ using CRMMobile.Enums;
 using CRMMobile.Models;
 using CRMMobile.Services.Atendimento;
 using CRMMobile.Services.Processos.AvancoEtapa;
+using CRMMobile.Views.Processos.AvancoEtapa;
 using CRMMobile.Views.Tarefas;
 using CRMMobile.ViewsModel;
 using CyroTro.Xamarin;
@@ -170,6 +171,38 @@ namespace CRMMobile.Tests
             Assert.Contains("Tarefa aprovada com sucesso!", phone.Do("tap btnAprovarReprovar"));
             phone.Do("tap OK");
             Assert.Contains("row: 1-1-1010 | URGENTE | Servidor de arquivos | Análise financeira", phone.Do("tap Que atuei"));
+
+            // A field save that fails holds the step forward and says so.
+            phone.Do("tap Atuar");
+            phone.Do("tap 1-1-1100");
+            phone.Do("tap Aprovar");
+            phone.Do("type pickerAttendantGroup Carla Dias");
+            phone.Do("tap Próximo");
+            phone.Do("tap Toque para pesquisar");
+            phone.Do("type entryTipoAtendimento Tecno");
+            phone.WaitFor("300 - Tecnologia da Informação");
+            phone.Do("tap 300 - Tecnologia da Informação");
+            server.Dispose();
+            string failed = phone.Do("tap btnAprovarReprovar");
+            Assert.Contains("page: AtendimentoAvancoEtapaPage", failed);
+            Assert.Contains("Preencha todos os campos obrigatórios antes de salvar.", failed);
+            Assert.DoesNotContain("crash:", failed);
+        }
+
+        [Fact]
+        public void AFieldFetchThatFailsKeepsTheStepForwardWaiting()
+        {
+            using var server = new Server();
+            using var phone = Phone.SignedIn(server);
+            // Sent back for adjustment, 1-1-1010 still lacks its justification.
+            phone.Do("tap 1-1-1010");
+            phone.Do("tap Reprovar");
+            phone.Do("type pickerCondition Devolver para ajuste");
+            server.Dispose();
+            string screen = phone.Do("tap Próximo");
+            Assert.Contains("Erro ao buscar a tarefa.", screen);
+            Assert.Contains("#btnProximoAvancarParametros", screen);
+            Assert.DoesNotContain("#btnAprovarReprovar", screen);
         }
 
         [Fact]
@@ -209,12 +242,16 @@ namespace CRMMobile.Tests
         sealed class FakeProcess : IAvancoEtapaProcess
         {
             public TicketStepForwardParamModel Options;
+            public Task Gate = Task.CompletedTask;
             public string RefetchedTaskName = "";
             public readonly List<TicketStepForwardBodyModel> Sent = new List<TicketStepForwardBodyModel>();
             public readonly List<int> SentWithoutStep = new List<int>();
 
-            public Task<ResultParamGetAvancoEtapa> GetParametrosAvancoEtapaAsync(CRMFinalidadeAprovacao finalidade, TicketBase ticket) =>
-                Task.FromResult(new ResultParamGetAvancoEtapa { ParAvanco = Options });
+            public async Task<ResultParamGetAvancoEtapa> GetParametrosAvancoEtapaAsync(CRMFinalidadeAprovacao finalidade, TicketBase ticket)
+            {
+                await Gate;
+                return new ResultParamGetAvancoEtapa { ParAvanco = Options };
+            }
             public Task AvancaTarefaSemEtapa(ContextCrmMobile parContext, AtendimentoBaseModel itemTicket)
             {
                 SentWithoutStep.Add(itemTicket.TicketId);
@@ -304,6 +341,50 @@ namespace CRMMobile.Tests
             Assert.Equal(new[] { 1200 }, process.SentWithoutStep);
             Assert.Empty(process.Sent);
             Assert.Equal("Não foi possível avançar a etapa do atendimento.", Assert.Single(result.ListErrosPage).ResultMessage);
+        }
+
+        [Fact]
+        public async Task ASecondTapWhileTheStepForwardRunsSendsNothing()
+        {
+            SOLRITRAContextManager<ContextCrmMobile>.ClearContextData();
+            var gate = new TaskCompletionSource<bool>();
+            var process = new FakeProcess { Gate = gate.Task, Options = new TicketStepForwardParamModel { flowsStepList = new[] { Option(7001) }, causesList = new Cause[0] } };
+            var vm = new AtendimentoBasePageViewModel(new List<AtendimentoBaseModel>()) { AvancoProcess = process };
+            var first = vm.AprovReprov(CRMFinalidadeAprovacao.Aprovar, Tickets(1300), 0);
+            var second = vm.AprovReprov(CRMFinalidadeAprovacao.Aprovar, Tickets(1300), 0);
+            gate.SetResult(true);
+            await Task.WhenAll(first, second);
+            Assert.Equal(1300, Assert.Single(process.Sent).TicketId);
+        }
+
+        [Fact]
+        public async Task AStepListMissingFromTheServerIsReportedNotShownAsDone()
+        {
+            SOLRITRAContextManager<ContextCrmMobile>.ClearContextData();
+            var process = new FakeProcess { Options = new TicketStepForwardParamModel { causesList = new Cause[0] } };
+            var vm = new AtendimentoBasePageViewModel(new List<AtendimentoBaseModel>()) { AvancoProcess = process };
+            ParamExibeErrorsInList result = await vm.AprovReprov(CRMFinalidadeAprovacao.Aprovar, Tickets(1300), 0);
+            Assert.True(result.Falha);
+            Assert.Equal("A etapa atual não possui fluxo para avançar.", Assert.Single(result.ListErrosPage).ResultMessage);
+            Assert.Empty(process.Sent);
+        }
+
+        [Fact]
+        public void ThePopupPreselectsOnlyADefaultCauseThatIsListed()
+        {
+            FrameworkTests.StartApp();
+            AtendimentoAvancoEtapaPage Popup(params FlowsStep[] options) => new AtendimentoAvancoEtapaPage(Tickets(1010)[0],
+                new TicketStepForwardParamModel { flowsStepList = options, causesList = new[] { new Cause { CauseCode = 1 }, new Cause { CauseCode = 2 } } },
+                Tickets(1010), CRMFinalidadeAprovacao.Aprovar, true, 1, 1, new AtendimentoBasePageViewModel(new List<AtendimentoBaseModel>()),
+                new CrmMultiplesFieldsTicketViewModel(new AtendimentoParametrosModel[0]));
+            var option = Option(1001);
+            option.DefaultCausaCode = 1;
+            Assert.True(Popup(option).AprovarReprovarEnable);
+            // A default cause that is not in the list leaves the cause for the user to choose.
+            option.DefaultCausaCode = 9;
+            Assert.False(Popup(option).AprovarReprovarEnable);
+            // No step list: the popup opens with nothing to choose.
+            Assert.False(Popup(null).AprovarReprovarEnable);
         }
     }
 }

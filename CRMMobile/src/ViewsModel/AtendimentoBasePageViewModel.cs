@@ -50,20 +50,21 @@ namespace CRMMobile.ViewsModel
         public IAvancoEtapaProcess AvancoProcess { get; set; }
 
         /// <summary>
-        /// _tapped is static, so the flag is shared by every instance of this view model. The early
-        /// return exits only this helper, and the caller goes on running either way.
+        /// _tapped is static, so the flag is shared by every instance of this view model. False
+        /// means another run already holds it, and the caller must not go on.
         /// </summary>
-        private void TappedControlAprovReprov()
+        private bool TappedControlAprovReprov()
         {
             lock (_tappedAprovReprov)
             {
                 if (_tapped)
                 {
-                    return;
+                    return false;
                 }
 
                 _tapped = true;
             }
+            return true;
         }
 
         private void SetStatusBotoes(bool status)
@@ -87,12 +88,15 @@ namespace CRMMobile.ViewsModel
         public async Task<ParamExibeErrorsInList> AprovReprov(CRMFinalidadeAprovacao finalidadeAprovReprov, List<AtendimentoBaseModel> lstItensProcessar, int indexTarefa)
         {
             ParamExibeErrorsInList ret = null;
+            // A second tap while a run is going on leaves before the finally below, which would
+            // end the first run's flag and report.
+            if (!TappedControlAprovReprov())
+                return ret;
             try
             {
                 var taskName = string.Empty;
                 // Zero or a negative index is treated as the first ticket.
                 indexTarefa = indexTarefa > 0 ? indexTarefa : 1;
-                TappedControlAprovReprov();
                 SetStatusBotoes(false);
 
                 var paramAprovReprov = LoadItensAprov(lstItensProcessar);
@@ -120,13 +124,16 @@ namespace CRMMobile.ViewsModel
                     MessagingCenter.Send(string.Empty, "AtualizaSelecionados");
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                // The tickets still in the list were not advanced, so each is reported with the
+                // failure rather than shown as a success.
+                lstItensProcessar?.ForEach(atd => ListErrosPage.Add(CreateErrorAvancoItemResult(atd, ex.Message)));
             }
             finally
             {
-                // This always runs, even after an exception that the empty catch swallowed, so the
-                // buttons are always re-enabled and the errors are always reported.
+                // This always runs, even after an exception, so the buttons are always re-enabled
+                // and the errors are always reported.
                 ret = FinalizaProcessoDeAvanco(finalidadeAprovReprov, ListErrosPage);
                 // This clears the static flag a second time, after SetStatusBotoes(true) inside
                 // FinalizaProcessoDeAvanco has already cleared it.
@@ -279,9 +286,9 @@ namespace CRMMobile.ViewsModel
                     // Advancing without the popup needs all of these: the group is one step, there
                     // is at most one next step, it is an approval, no extra field input is
                     // required, the only step lists no group attendants, and there are no step
-                    // fields left to fill. If ParAvanco is null, the comparison with null is
-                    // false, so the popup opens.
-                    if (re.ParAvanco?.flowsStepList.Length <= 1 &&
+                    // fields left to fill. A missing ParAvanco or step list counts as no step, and
+                    // the tickets are then reported as having none below.
+                    if ((re.ParAvanco?.flowsStepList?.Length ?? 0) <= 1 &&
                     pFinalidade != CRMFinalidadeAprovacao.Reprovar &&
                     !multiplesParams.HasAdditionalInformation &&
                     !PossuiAtendentesDoGrupoNoFluxo(re.ParAvanco) &&

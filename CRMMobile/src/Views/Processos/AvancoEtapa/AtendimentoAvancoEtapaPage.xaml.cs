@@ -272,14 +272,15 @@ namespace CRMMobile.Views.Processos.AvancoEtapa
             // Both lists are emptied before they are filled so that loading the next ticket does
             // not stack its options on top of the last ticket's.
             PickerConditionValues.Clear();
-            PickerConditionValues.AddRange(ticketParam.flowsStepList);
+            // A missing step list leaves the picker empty.
+            PickerConditionValues.AddRange(ticketParam.flowsStepList ?? new FlowsStep[0]);
             PickerMotivoValues.Clear();
             PickerMotivoValues.AddRange(ticketParam.causesList);
 
             // Grouped mode needs two things: every ticket is at the same step and there is exactly
             // one way forward. It decides whether the required fields are saved once or for each
             // matching ticket.
-            AvancoAgrupado = MesmaEtapa && ticketParam.flowsStepList.Length == 1;
+            AvancoAgrupado = MesmaEtapa && ticketParam.flowsStepList?.Length == 1;
 
             collectionAction.ItemsSource = ActionsList;
 
@@ -339,19 +340,19 @@ namespace CRMMobile.Views.Processos.AvancoEtapa
 
         private int GetIndexMotivoRepassePadrao(int pCodigoMotivoRepasse)
         {
-            // Starts at -1 so an empty reason list gives -1, which leaves the picker without a
-            // selection.
+            // A code that is not in the reason list, or an empty list, gives -1, which leaves the
+            // picker without a selection.
             int index = -1;
             foreach (var item in pickerMotivo.ItemsSource)
             {
                 index++;
                 if ((item as Cause).CauseCode == pCodigoMotivoRepasse)
                 {
-                    break;
+                    return index;
                 }
             }
 
-            return index;
+            return -1;
         }
 
         private void LayoutFrameVariasTarefas()
@@ -510,13 +511,12 @@ namespace CRMMobile.Views.Processos.AvancoEtapa
                 }
                 else
                 {
-                    // The lambda is async void, so ForEach does not wait for it. The method can
-                    // return before these saves finish, and their results can arrive after the
-                    // return value is read.
-                    pListaProcessar.FindAll(x => x.TicketId == model.TicketId)?.ForEach(async item =>
+                    // Each save is awaited before the result is read, and one failed save makes the
+                    // whole result false.
+                    foreach (var item in pListaProcessar.FindAll(x => x.TicketId == model.TicketId))
                     {
-                        sucess = await new AtendimentoParametrosResult().SalvaValoresPrametrosAsync(SOLRITRAContextManager<ContextCrmMobile>.CurrentContext, model.itensStep.ToArray());
-                    });
+                        sucess &= await new AtendimentoParametrosResult().SalvaValoresPrametrosAsync(SOLRITRAContextManager<ContextCrmMobile>.CurrentContext, model.itensStep.ToArray());
+                    }
                 }
                 #endregion
             }
@@ -655,15 +655,22 @@ namespace CRMMobile.Views.Processos.AvancoEtapa
             }
             catch
             {
-
+                // The fields could not be fetched: the approval fields come back and approve/reject
+                // stays hidden, so the step cannot go forward without them.
+                StackCamposAprovacao.IsVisible = true;
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await SOLRITRAApplication.ShowMessageError(AppResource.MessageBuscarTarefaErro);
+                });
+                return;
             }
             finally
             {
                 loadPopup.FecharPopupLoad(false, null);
             }
 
-            // The buttons are swapped even when an exception above was swallowed, so
-            // approve/reject is shown from here on.
+            // The buttons are swapped once the fields are shown, so approve/reject is shown from
+            // here on.
             btnAprovarReprovar.IsVisible = true;
             btnProximoAvancarParametros.IsVisible = false;
 
