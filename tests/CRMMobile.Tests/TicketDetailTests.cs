@@ -123,6 +123,21 @@ namespace CRMMobile.Tests
         }
 
         [Fact]
+        public void APostShowsOnTheDetailOfTheTicketOpenedAfterAnother()
+        {
+            using var server = new Server();
+            using var phone = Phone.SignedIn(server);
+            phone.Do("tap 1-1-1011");
+            phone.Do("back");
+            Assert.Contains("label: 1 participante: Bruno Lima", phone.Do("tap 1-1-1010"));
+            phone.Do("tap Discussão");
+            phone.Do("type entryDiscusao Espaço confirmado.");
+            phone.Do("tap send.png");
+            phone.WaitFor("Você | Espaço confirmado.");
+            Assert.Contains("label: 2 participantes: Bruno Lima,Você", phone.Do("back"));
+        }
+
+        [Fact]
         public void AttachmentsListInTheChosenOrderAndOpenAfterDownload()
         {
             using var server = new Server();

@@ -44,6 +44,8 @@ namespace CRMMobile.Views
         private bool SolucaoRunning, AprovarReprovarRunning;
         private AtendimentoSolucaoPage Solucao;
         private Views.Processos.AvancoEtapa.AtendimentoAvancoEtapaPage AprovarReprovar;
+        // The base page whose ConfigMensagensEditPage this page set by subscribing, or null.
+        private AtendimentoBasePage BasePageMensagens;
 
         private List<string> usersNames = new List<string>();
 
@@ -77,8 +79,8 @@ namespace CRMMobile.Views
             if (!basePage.ConfigMensagensEditPage)
             {
                 // Subscriptions are registered only while the base page's ConfigMensagensEditPage
-                // flag is false, so only the first edit page created under that base page
-                // subscribes. Later instances receive neither message.
+                // flag is false, so one edit page at a time subscribes. OnDisappearing lets go
+                // of them once the page is closed, so the next edit page subscribes.
                 MessagingCenter.Subscribe<string>(this, "EnabledDisabledAprovReprov", (status) =>
                 {
                     Device.BeginInvokeOnMainThread(() =>
@@ -93,6 +95,21 @@ namespace CRMMobile.Views
                     RefreshDiscussion();
                 });
                 basePage.ConfigMensagensEditPage = true;
+                BasePageMensagens = basePage;
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // A closed page has left the navigation, while one covered by a child page keeps its
+            // parent and its subscriptions.
+            if (Parent == null && BasePageMensagens != null)
+            {
+                MessagingCenter.Unsubscribe<string>(this, "EnabledDisabledAprovReprov");
+                MessagingCenter.Unsubscribe<string>(this, "RefreshDiscussion");
+                BasePageMensagens.ConfigMensagensEditPage = false;
+                BasePageMensagens = null;
             }
         }
         private void SetAproReprovStatus(bool status)
@@ -245,16 +262,16 @@ namespace CRMMobile.Views
         /// </summary>
         private void RefreshDiscussion()
         {
-            Device.BeginInvokeOnMainThread(() =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 var userName = SOLRITRAContextManager<ContextCrmMobile>.CurrentContext.Username;
 
                 var filtro = AtendimentoUtilsClass.GetFiltroSituacaoUsuario(AtendimentoUtilsClass.GetEnumPageOrder(PositonTabParent), userName);
 
-                var task = Task.Run(async () => await AtendimentoBaseModel.GetTicketAsync(AtendimentoBase.CompanyId, AtendimentoBase.LocationId, AtendimentoBase.TicketId, filtro));
-                task.Wait();
+                // Awaited, so the main thread is free while the ticket loads.
+                var ticket = await Task.Run(async () => await AtendimentoBaseModel.GetTicketAsync(AtendimentoBase.CompanyId, AtendimentoBase.LocationId, AtendimentoBase.TicketId, filtro));
                 ReadOnStart = true;
-                AtendimentoBase = task.Result;
+                AtendimentoBase = ticket;
             });
         }
 
