@@ -18,7 +18,7 @@ namespace CRMMobile.Helpers
     public class UserData
     {
         /// <summary>
-        /// Every loader is async void, so this constructor returns before any request finishes. The
+        /// No loader is awaited here, so this constructor returns before any request finishes. The
         /// loads run at the same time, finish in any order, and each sets its own MainViewModel
         /// property when its response arrives. Code must not expect those lists to be filled right
         /// after construction. MainViewModel.Token must already be set when this runs.
@@ -455,9 +455,10 @@ namespace CRMMobile.Helpers
 
         /// <summary>
         /// This loader is public, unlike the others, so it can be called again to refresh
-        /// provinces. Each successful call replaces main.Provinces.
+        /// provinces. Each successful call replaces main.Provinces. It returns a task, so a caller
+        /// can wait for the provinces.
         /// </summary>
-        public async void LoadProvinces()
+        public async Task LoadProvinces()
         {
             try
             {

@@ -415,12 +415,8 @@ namespace CRMMobile.ViewModels
             else
             {
                 UserData userData = new UserData();
-                userData.LoadProvinces();
-
-                // UserData.LoadProvinces gets a fixed three seconds. Whatever instance.Provinces
-                // holds at that moment is copied, and the copy is not refreshed if loading
-                // finishes later.
-                await Task.Delay(3000);
+                // The copy is taken once the provinces have loaded, however long that takes.
+                await userData.LoadProvinces();
 
                 Provinces = new ObservableCollection<Province>(instance.Provinces);
             }
